@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Security.Authentication;
+using System.Threading.Tasks;
+
+using Xamarin.Forms;
+
+namespace net.obrenor.MediaEntity {
+	using net.obrenor.Gui;
+
+	public partial class PageSettings : ContentView, IPageLifecycle, IDisposable {
+
+        public Func<Task>           cRestorePurchases_f { get; private set; }
+
+        
+        public PageSettings()
+        {
+
+            cRestorePurchases_f = new Func<Task>(cRestorePurchases_m);
+
+            InitializeComponent();
+            
+            string lLangue = App.csInstanceUnique_a.cLangue_s;
+            if (lLangue == StringTable.Get(-1799261973))
+            {
+                labelAide.Text = StringTable.Get(-1799259637);
+            }
+            else
+            {
+                labelAide.Text = StringTable.Get(-1799259596);
+            }
+
+            pictureView.cOnTapped_a = cGobackA_m;
+
+
+
+        }
+
+        public Task onInitAsync() {
+
+            pictureView.affiche(
+             global::Android.Graphics.BitmapFactory.DecodeResource(
+                            MainActivity2.Current().Resources,
+                            2130837581
+                        ),
+             PictureView.ScaleTypeR.CenterCrop
+            );
+
+            return TaskCache.CompletedTrue;
+
+        }
+
+        public Task onKillPendingAsync() {
+            
+            return TaskCache.CompletedTrue;
+
+        }
+
+        public Task onKillAbortedAsync() {
+
+            return TaskCache.CompletedTrue;
+        }
+
+        public void Dispose()
+        {
+
+            pictureView.Dispose();
+        }
+
+        #region handlers
+
+        private void cGobackA_m()
+        {
+            PageNavigator.Current().Navigate(this, new PageAcceuil());
+
+        }
+
+        private async Task cRestorePurchases_m()
+        {
+
+            try
+            {
+
+                await App.csInstanceUnique_a.navigationHub.RestorePurchasesAsync();
+               
+                PageNavigator.Current().Navigate(this, new PageAcceuil());
+            }
+            catch(AuthenticationException)
+            {
+                PageNavigator.Current().Navigate(this, new PageAcceuil());
+            }
+            catch (IOException)
+            {
+                PageNavigator.Current().Navigate(this, new OfflinePage());
+            }
+
+        }
+
+        #endregion
+
+    }
+
+}

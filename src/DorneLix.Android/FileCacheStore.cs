@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+
+public sealed class FileCacheStore
+	: AbstractRequestHandler<ArraySegment<byte>, string>
+{
+	public static string GetFilePath(string key)
+	{
+		return Path.Combine(((IUserSettings)MainActivity2.Current()).GetUserName(), key);
+	}
+
+	public ObjectPool<ArraySegment<byte>> Source;
+
+	public override Task<PooledObject<ArraySegment<byte>>>
+	HandleAsync2(
+		string key,
+		CacheApi.ReadMode mode)
+	{
+		return AsyncBridge.Run<PooledObject<ArraySegment<byte>>> (async () =>
+			{
+				string filePath = GetFilePath (key);
+				PooledObject<ArraySegment<byte>> item = Source.Acquire ();
+
+				try
+				{
+					byte[] bytes = item.Resource.Array;
+					int length;
+					using (FileStream fileStream
+						= new FileStream (filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+					using (MemoryStream memoryStream = new MemoryStream (bytes)) {
+						await TaskExtensions.ToAwaitable (fileStream.CopyToAsync (memoryStream, bytes.Length));
+
+						length = (int)memoryStream.Position;
+					}
+
+					item.Resource = new ArraySegment<byte> (bytes, 0, length);
+
+					return item;
+				}
+				catch (IOException)
+				{
+					item.Dispose ();
+					try {
+						File.Delete (filePath);
+					} catch {
+					}
+					throw;
+				}
+				catch (Exception exception)
+				{
+					item.Dispose ();
+					try {
+						File.Delete (filePath);
+					} catch {
+					}
+					throw new IOException (string.Empty, exception);
+				}
+			});
+	}
+
+	public override Task ProcessAsync2(PooledObject<ArraySegment<byte>>
+													  data,
+												  string key)
+	{
+		return AsyncBridge.Run(async () =>
+			{
+				string filePath = GetFilePath (key);
+
+				try
+				{
+					ArraySegment<byte> segment = data.Resource;
+					using (FileStream fileStream
+						= new FileStream (filePath, FileMode.Create, FileAccess.Write, FileShare.None))
+					using (MemoryStream memoryStream = new MemoryStream (segment.Array,
+						segment.Offset,
+						segment.Count)) {
+						await TaskExtensions.ToAwaitable (memoryStream.CopyToAsync (fileStream, segment.Count));
+					}
+				}
+				catch (Exception)
+				{
+					try {
+						File.Delete(filePath);
+					} catch {
+					}
+				}
+			});
+	}
+}

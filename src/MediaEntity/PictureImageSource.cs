@@ -1,0 +1,24 @@
+using System;
+using System.Threading.Tasks;
+
+public sealed class BitmapRequestHandler<TKey>: AbstractRequestHandler<IDisposable, TKey> {
+	public AbstractRequestHandler<ArraySegment<byte>, TKey> Source;
+	public override Task<CacheEntry<IDisposable>> HandleAsync2(TKey key, CacheApi.ReadMode mode) {
+		return AsyncBridge.Run<CacheEntry<IDisposable>>(async () => {
+			for(;;) {
+				using(var entry = await TaskExtensions.ToAwaitable(Source.HandleAsync2(key, mode))) {
+					var bytes = entry.Resource;
+					var bitmap = global::Android.Graphics.BitmapFactory.DecodeStream(new System.IO.MemoryStream(bytes.Array, bytes.Offset, bytes.Count));
+					if(bitmap == null) {
+						if(mode == CacheApi.ReadMode.Cached) {
+							mode = CacheApi.ReadMode.Refresh;
+							continue;
+						}
+						throw new System.IO.IOException();
+					}
+					return new CacheEntry<IDisposable> { Resource = bitmap };
+				}
+			}
+		});
+	}
+}

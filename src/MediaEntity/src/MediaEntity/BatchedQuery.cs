@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+
+public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
+{
+    private const int NoIndex = -93;
+
+    public AbstractRequestHandler<T, int> Inner;
+    public int BaseOffset;
+    private SharedState prefetchState;
+
+    public BatchedQuery()
+    {
+        prefetchState = new SharedState(this, NoIndex, default(CacheApi.ReadMode), null);
+    }
+
+    public override Task ProcessAsync2(Response<T> response, int key)
+    {
+        throw new NotImplementedException("Media Appenders do not receive data. Use the DynamicStream source instead");
+    }
+
+    public override async Task<Response<T>> HandleAsync2(int index, CacheApi.ReadMode mode)
+    {
+        Task pending;
+        int current = prefetchState.TryBegin(out pending);
+        Response<T> result = null;
+        if (mode == default(CacheApi.ReadMode) && current != index && Inner is ChainedAsyncLoader<T, int>)
+        {
+            AbstractRequestHandler<T, int> sink = ((ChainedAsyncLoader<T, int>)Inner).Sink;
+            if (sink is IBatchFetcher<T, int>)
+            {
+                try
+                {
+                    result = await sink.HandleAsync2(index, default(CacheApi.ReadMode));
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+        if (result == null)
+        {
+            await WaitFor(TaskExtensions.ToAwaitable(pending).GetAwaiter3());
+            result = await ResultOf(TaskExtensions.ToAwaitable(Inner.HandleAsync2(index, mode)).GetAwaiter2());
+        }
+        prefetchState = new SharedState(this, index + 1, mode, prefetchState);
+        return result;
+    }
+
+    private static async Task WaitFor(TaskExtensions.TaskAwaitable2.Awaiter awaiter)
+    {
+        if (!awaiter.IsCompleted())
+        {
+            var completion = new TaskCompletionSource<bool>();
+            ((INotifyCompletion)awaiter).OnCompleted(() => completion.SetResult(true));
+            await completion.Task;
+        }
+        awaiter.GetResult3();
+    }
+
+    private static async Task<Response<T>> ResultOf(TaskExtensions.TaskAwaitable<Response<T>>.Awaiter awaiter)
+    {
+        if (!awaiter.IsCompleted())
+        {
+            var completion = new TaskCompletionSource<bool>();
+            ((INotifyCompletion)awaiter).OnCompleted(() => completion.SetResult(true));
+            await completion.Task;
+        }
+        return awaiter.GetResult2();
+    }
+
+    private sealed class SharedState
+    {
+        private int current;
+        private bool claimed;
+        private readonly object sync;
+        private SharedState previous;
+        private readonly Task prefetch;
+
+        public SharedState(BatchedQuery<T> owner, int start, CacheApi.ReadMode mode, SharedState previous = null)
+        {
+            current = NoIndex;
+            sync = new object();
+            this.previous = previous;
+            int batchSize = owner.BaseOffset;
+            prefetch = AsyncBridge.RunOnPool(new Func<Task>(async () =>
+            {
+                if (previous != null)
+                {
+                    await WaitFor(TaskExtensions.ToAwaitable(previous.prefetch).GetAwaiter3());
+                    lock (sync)
+                    {
+                        this.previous = null;
+                    }
+                }
+                int last = start + batchSize - 1;
+                try
+                {
+                    while (start <= last)
+                    {
+                        lock (sync)
+                        {
+                            if (claimed)
+                            {
+                                current = NoIndex;
+                                return;
+                            }
+                            current = start;
+                        }
+                        (await ResultOf(TaskExtensions.ToAwaitable(owner.Inner.HandleAsync2(start++, mode)).GetAwaiter2())).Dispose();
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                finally
+                {
+                    lock (sync)
+                    {
+                        current = NoIndex;
+                    }
+                }
+            }));
+        }
+
+        public int ResolveCount()
+        {
+            lock (sync)
+            {
+                return previous != null ? previous.ResolveCount() : current;
+            }
+        }
+
+        public int TryBegin(out Task task)
+        {
+            task = prefetch;
+            lock (sync)
+            {
+                claimed = true;
+                return ResolveCount();
+            }
+        }
+    }
+}

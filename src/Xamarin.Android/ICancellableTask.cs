@@ -1,0 +1,7 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+public interface ICancellableTask
+{
+    Task RunAsync(CancellationToken cancellationToken);
+}

@@ -1,0 +1,4 @@
+internal interface IChainedProvider<T> : IValueHolderProvider
+{
+    IValueCell<T> GetValueHolder();
+}

@@ -1,0 +1,6 @@
+using System;
+
+public interface ICopyable<T> : ICloneable
+{
+    T Duplicate(ICopyable<T> source);
+}

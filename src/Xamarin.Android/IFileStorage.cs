@@ -1,0 +1,10 @@
+using System.IO;
+using System.Threading.Tasks;
+
+public interface IFileStorage
+{
+    Task SaveStreamAsync(MemoryStream stream, string fileName);
+    Task WriteStreamAsync(string fileName, MemoryStream stream);
+    string GetFullPath(string name);
+    string ResolveFileName(string name);
+}

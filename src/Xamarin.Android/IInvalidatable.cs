@@ -1,0 +1,4 @@
+internal interface IInvalidatable
+{
+    void Invalidate();
+}

@@ -1,0 +1,5 @@
+public interface IMutableValue<T>
+{
+    T ReadValue();
+    void WriteValue(T value);
+}

@@ -1,0 +1,6 @@
+using System;
+
+public interface IReadableSession : IDisposable
+{
+    bool HasNext();
+}

@@ -1,0 +1,5 @@
+internal interface IValueCell<T> : IValueHolder , IInvalidatable
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    T CurrentValue();
+}

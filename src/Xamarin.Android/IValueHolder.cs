@@ -1,0 +1,6 @@
+internal interface IValueHolder
+{
+    bool IsReady();
+    object CurrentValue();
+    void Reset();
+}

@@ -1,0 +1,4 @@
+internal interface IValueHolderProvider
+{
+    IValueHolder GetValueHolder();
+}

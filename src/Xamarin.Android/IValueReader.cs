@@ -1,0 +1,4 @@
+public interface IValueReader<out T>
+{
+    T Read();
+}

@@ -1,0 +1,4 @@
+public enum PurchaseState
+{
+    Purchased, Canceled, Refunded, Purchasing, Failed, Restored, Deferred, FreeTrial, PaymentPending, Unknown
+}
