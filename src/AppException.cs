@@ -2,21 +2,21 @@ using System;
 
 public sealed class AppException : Exception {
 
-    readonly PlatformHost platform;
+    readonly IUserSettings platform;
 
-    public AppException(PlatformHost platform, Exception innerException) : base(cef_qXTY2RVPG6DJ3TNT3XRVY4XV2SQ4QHJ7CDSH6D32U8X6ZS5DATXBA_ejd._829845998_ejd, innerException) {
+    public AppException(IUserSettings platform, Exception innerException) : base(cef_qXTY2RVPG6DJ3TNT3XRVY4XV2SQ4QHJ7CDSH6D32U8X6ZS5DATXBA_ejd._829845998_ejd, innerException) {
         this.platform = platform;
     }
 
-    public AppException(PlatformHost platform) : base(cef_qXTY2RVPG6DJ3TNT3XRVY4XV2SQ4QHJ7CDSH6D32U8X6ZS5DATXBA_ejd._829845998_ejd) {
+    public AppException(IUserSettings platform) : base(cef_qXTY2RVPG6DJ3TNT3XRVY4XV2SQ4QHJ7CDSH6D32U8X6ZS5DATXBA_ejd._829845998_ejd) {
         this.platform = platform;
     }
 
-    public AppException(PlatformHost platform, string message) : base(message) {
+    public AppException(IUserSettings platform, string message) : base(message) {
         this.platform = platform;
     }
 
-    public PlatformHost GetPlatform() {
+    public IUserSettings GetPlatform() {
         return platform;
     }
 }

@@ -3,20 +3,19 @@ using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using System.Threading;
-using DorneLix.MobileForms.DorneLix;
 public sealed class HttpResourceHandler : AbstractRequestHandler<ArraySegment<Byte>, String> {
 
 
 public ObjectPool<ArraySegment<Byte>> Pool;
 public String BaseUrl = StringTable.Get(-1799261420);
 public Int32 TimeoutMs = 9300;
-public override async Task<PooledResource<ArraySegment<Byte>>> HandleAsync2(String key, CacheApi.ReadMode mode)
+public override async Task<SharedResource<ArraySegment<Byte>>> HandleAsync2(String key, CacheApi.ReadMode mode)
 {
     HttpWebRequest request = WebRequest.CreateHttp(BaseUrl + key);
 request.Method = StringTable.Get(-1799261414);
     CancellationTokenSource cancelSource = new CancellationTokenSource();
 
-    Task<PooledResource<ArraySegment<Byte>>> responseTask = ReadResponseAsync(request, cancelSource.Token);
+    Task<SharedResource<ArraySegment<Byte>>> responseTask = ReadResponseAsync(request, cancelSource.Token);
     await TaskExtensions.ToAwaitable(Task.WhenAny(Task.Delay(TimeoutMs), responseTask));
     if (responseTask.IsCompleted)
         return await responseTask;
@@ -33,9 +32,9 @@ request.Method = StringTable.Get(-1799261414);
     throw new IOException();
 }
 
-private Task<PooledResource<ArraySegment<Byte>>> ReadResponseAsync(HttpWebRequest request, CancellationToken cancelToken)
+private Task<SharedResource<ArraySegment<Byte>>> ReadResponseAsync(HttpWebRequest request, CancellationToken cancelToken)
 {
-    return AsyncBridge.RunOnPoolWithResult<PooledResource<ArraySegment<Byte>>>(async () =>
+    return AsyncBridge.RunOnPool<SharedResource<ArraySegment<Byte>>>(async () =>
     {
     try
     {
@@ -80,4 +79,4 @@ private Task<PooledResource<ArraySegment<Byte>>> ReadResponseAsync(HttpWebReques
 }
 
 
-public override Task ProcessAsync2(PooledResource<ArraySegment<Byte>> item, String key) => TaskExtensions.CompletedTrue;}
+public override Task ProcessAsync2(SharedResource<ArraySegment<Byte>> item, String key) => TaskExtensions.CompletedTrue;}

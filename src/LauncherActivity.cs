@@ -3,7 +3,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Webkit;
 using Android.Runtime;
 
 [Activity(Label = "DorneLix", MainLauncher = true, Icon = "@drawable/icon", NoHistory = true, Theme = "@style/fullScreen", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, ScreenOrientation = ScreenOrientation.Landscape)]
@@ -12,7 +11,7 @@ public sealed class LauncherActivity : Activity {
 
         base.OnCreate(savedInstanceState);
 
-        StartActivity(new Intent(Android.App.Application.Context, typeof(MainActivity)));
+        StartActivity(new Intent(Android.App.Application.Context, typeof(MainActivity2)));
 
     }
 }

@@ -9,7 +9,7 @@ public sealed class ChainedAsyncLoader<TData, TRequest> : AbstractRequestHandler
     public AbstractRequestHandler<TData, TRequest> Source;
     public AbstractRequestHandler<TData, TRequest> Sink;
 
-    public override async Task<LoadResult<TData>> HandleAsync2(TRequest request, CacheApi.ReadMode mode)
+    public override async Task<SharedResource<TData>> HandleAsync2(TRequest request, CacheApi.ReadMode mode)
     {
         if (mode != CacheApi.ReadMode.Refresh)
         {
@@ -22,9 +22,14 @@ public sealed class ChainedAsyncLoader<TData, TRequest> : AbstractRequestHandler
             }
         }
 
-        LoadResult<TData> result = await Source.HandleAsync2(request, mode).ToAwaitable();
+        SharedResource<TData> result = await Source.HandleAsync2(request, mode).ToAwaitable();
         await Sink.ProcessAsync2(result, request).ToAwaitable();
         return result;
+    }
+
+    public override Task ProcessAsync2(SharedResource<TData> result, TRequest request)
+    {
+        return Sink.ProcessAsync2(result, request);
     }
 }
 

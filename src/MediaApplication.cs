@@ -4,7 +4,7 @@ public class MediaApplication : Xamarin.Forms.Application {
 
     public readonly IUserSettings Platform;
     static volatile MediaApplication instance;
-    public NavigationService Lifecycle;
+    public PageNavigator Lifecycle;
 
     bool started = false;
 

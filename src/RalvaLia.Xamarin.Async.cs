@@ -190,7 +190,7 @@ public static class TaskExtensions
 
         /// <summary>Returns an awaiter for this instance.</summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public Awaiter GetAwaiter2()
+        public Awaiter GetAwaiter()
         {
             return awaiter;
         }
@@ -210,14 +210,14 @@ public static class TaskExtensions
             }
 
             /// <summary>Gets whether the awaited task has completed.</summary>
-            public bool IsCompleted()
+            public bool IsCompleted
             {
-                return task.IsCompleted;
+                get { return task.IsCompleted; }
             }
 
             /// <summary>Gets the result of the awaited task.</summary>
             [MethodImpl(MethodImplOptions.AggressiveInlining)]
-            public TResult GetResult2()
+            public TResult GetResult()
             {
                 return task.GetAwaiter().GetResult();
             }
@@ -264,8 +264,8 @@ public static class TaskExtensions
                 TaskAwaitable<Task>.Awaiter currentAwaiter;
                 if (state != 0)
                 {
-                    currentAwaiter = Task.WhenAny(task, Task.Delay(timeout)).ToAwaitable().GetAwaiter2();
-                    if (!currentAwaiter.IsCompleted())
+                    currentAwaiter = Task.WhenAny(task, Task.Delay(timeout)).ToAwaitable().GetAwaiter();
+                    if (!currentAwaiter.IsCompleted)
                     {
                         state = 0;
                         awaiter = currentAwaiter;
@@ -280,7 +280,7 @@ public static class TaskExtensions
                     state = -1;
                 }
 
-                currentAwaiter.GetResult2();
+                currentAwaiter.GetResult();
 
                 if (task.IsCompleted)
                 {
@@ -326,8 +326,8 @@ public static class TaskExtensions
                 TaskAwaitable<Task<TResult>>.Awaiter currentAwaiter;
                 if (state != 0)
                 {
-                    currentAwaiter = Task.WhenAny(tasks).ToAwaitable().GetAwaiter2();
-                    if (!currentAwaiter.IsCompleted())
+                    currentAwaiter = Task.WhenAny(tasks).ToAwaitable().GetAwaiter();
+                    if (!currentAwaiter.IsCompleted)
                     {
                         state = 0;
                         awaiter = currentAwaiter;
@@ -342,7 +342,7 @@ public static class TaskExtensions
                     state = -1;
                 }
 
-                result = currentAwaiter.GetResult2().GetAwaiter().GetResult();
+                result = currentAwaiter.GetResult().GetAwaiter().GetResult();
             }
             catch (Exception exception)
             {
@@ -379,8 +379,8 @@ public static class TaskExtensions
                 TaskAwaitable<Task>.Awaiter currentAwaiter;
                 if (state != 0)
                 {
-                    currentAwaiter = Task.WhenAny(task, Task.Delay(timeout)).ToAwaitable().GetAwaiter2();
-                    if (!currentAwaiter.IsCompleted())
+                    currentAwaiter = Task.WhenAny(task, Task.Delay(timeout)).ToAwaitable().GetAwaiter();
+                    if (!currentAwaiter.IsCompleted)
                     {
                         state = 0;
                         awaiter = currentAwaiter;
@@ -395,7 +395,7 @@ public static class TaskExtensions
                     state = -1;
                 }
 
-                currentAwaiter.GetResult2();
+                currentAwaiter.GetResult();
 
                 if (task.IsCompleted)
                 {
@@ -480,7 +480,7 @@ public static class TaskExtensions
 
         /// <summary>Gets the awaiter for this awaitable.</summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public Awaiter GetAwaiter3()
+        public Awaiter GetAwaiter()
         {
             return awaiter;
         }
@@ -500,14 +500,14 @@ public static class TaskExtensions
             }
 
             /// <summary>Gets whether the task being awaited is completed.</summary>
-            public bool IsCompleted()
+            public bool IsCompleted
             {
-                return task.IsCompleted;
+                get { return task.IsCompleted; }
             }
 
             /// <summary>Ends the await on the completed task.</summary>
             [MethodImpl(MethodImplOptions.AggressiveInlining)]
-            public void GetResult3()
+            public void GetResult()
             {
                 task.GetAwaiter().GetResult();
             }

@@ -197,6 +197,11 @@ public abstract partial class AsyncWriter
             {
                 _isCompleted = value;
             }
+
+            public void End()
+            {
+                TaskExtensions.Wait(_task);
+            }
         }
     }
 }

@@ -9,7 +9,7 @@ using Xamarin.Forms;
 namespace net.obrenor.MediaEntity {
     using net.obrenor.Gui;
 
-    public partial class PageNote : ContentView, IPageLifecycle, IDisposable {
+    public partial class PageNote : ContentView, ILifecycleHooks, IDisposable {
 
         public Action cOnGauche_a {
             get; private set;
@@ -40,8 +40,8 @@ namespace net.obrenor.MediaEntity {
                 string                  lUrlLangue = App.csInstanceUnique_a.cAjouteLangueA_s(lUrl);
 
                 pictureView.affiche(
-                    BitmapLoader.LoadBitmapFromAssets(lUrlLangue),
-                    PictureView.ScaleTypeR.CenterCrop
+                    AssetsUtility.LoadBitmapFromAssets(lUrlLangue),
+                    PictureView.AutoDisposeMode.DOT_NET_IMAGE
                 );
 
             });
@@ -50,13 +50,13 @@ namespace net.obrenor.MediaEntity {
 
         public Task onKillPendingAsync() {
 
-            return TaskCache.CompletedTrue;
+            return TaskExtensions.CompletedTrue;
 
         }
 
         public Task onKillAbortedAsync() {
 
-            return TaskCache.CompletedTrue;
+            return TaskExtensions.CompletedTrue;
         }
 
         public void Dispose(){
@@ -83,12 +83,12 @@ namespace net.obrenor.MediaEntity {
             Toast.MakeText(MainActivity2.Current(), lMessage, ToastLength.Long).Show();
             Toast.MakeText(MainActivity2.Current(), lMessage, ToastLength.Long).Show();
 
-            PageNavigator.Current().Navigate(this, new PageAcceuil());
+            PageNavigator.Current().aller(this, new PageAcceuil());
         }
 
         private void cOnGauche_m()
         {
-            PageNavigator.Current().Navigate(this, new PageAcceuil());
+            PageNavigator.Current().aller(this, new PageAcceuil());
         }
 
         #endregion

@@ -8,7 +8,7 @@ using Xamarin.Forms;
 namespace net.obrenor.MediaEntity {
 	using net.obrenor.Gui;
 
-	public partial class PageSettings : ContentView, IPageLifecycle, IDisposable {
+	public partial class PageSettings : ContentView, ILifecycleHooks, IDisposable {
 
         public Func<Task>           cRestorePurchases_f { get; private set; }
 
@@ -43,22 +43,22 @@ namespace net.obrenor.MediaEntity {
                             MainActivity2.Current().Resources,
                             2130837581
                         ),
-             PictureView.ScaleTypeR.CenterCrop
+             PictureView.AutoDisposeMode.DOT_NET_IMAGE
             );
 
-            return TaskCache.CompletedTrue;
+            return TaskExtensions.CompletedTrue;
 
         }
 
         public Task onKillPendingAsync() {
             
-            return TaskCache.CompletedTrue;
+            return TaskExtensions.CompletedTrue;
 
         }
 
         public Task onKillAbortedAsync() {
 
-            return TaskCache.CompletedTrue;
+            return TaskExtensions.CompletedTrue;
         }
 
         public void Dispose()
@@ -71,7 +71,7 @@ namespace net.obrenor.MediaEntity {
 
         private void cGobackA_m()
         {
-            PageNavigator.Current().Navigate(this, new PageAcceuil());
+            PageNavigator.Current().aller(this, new PageAcceuil());
 
         }
 
@@ -83,15 +83,15 @@ namespace net.obrenor.MediaEntity {
 
                 await App.csInstanceUnique_a.navigationHub.RestorePurchasesAsync();
                
-                PageNavigator.Current().Navigate(this, new PageAcceuil());
+                PageNavigator.Current().aller(this, new PageAcceuil());
             }
             catch(AuthenticationException)
             {
-                PageNavigator.Current().Navigate(this, new PageAcceuil());
+                PageNavigator.Current().aller(this, new PageAcceuil());
             }
             catch (IOException)
             {
-                PageNavigator.Current().Navigate(this, new OfflinePage());
+                PageNavigator.Current().aller(this, new OfflinePage());
             }
 
         }

@@ -12,15 +12,15 @@ public sealed class FileCacheStore
 
 	public ObjectPool<ArraySegment<byte>> Source;
 
-	public override Task<PooledObject<ArraySegment<byte>>>
+	public override Task<SharedResource<ArraySegment<byte>>>
 	HandleAsync2(
 		string key,
 		CacheApi.ReadMode mode)
 	{
-		return AsyncBridge.Run<PooledObject<ArraySegment<byte>>> (async () =>
+		return AsyncBridge.RunOnPool<SharedResource<ArraySegment<byte>>> (async () =>
 			{
 				string filePath = GetFilePath (key);
-				PooledObject<ArraySegment<byte>> item = Source.Acquire ();
+				SharedResource<ArraySegment<byte>> item = Source.Acquire ();
 
 				try
 				{
@@ -59,11 +59,11 @@ public sealed class FileCacheStore
 			});
 	}
 
-	public override Task ProcessAsync2(PooledObject<ArraySegment<byte>>
+	public override Task ProcessAsync2(SharedResource<ArraySegment<byte>>
 													  data,
 												  string key)
 	{
-		return AsyncBridge.Run(async () =>
+		return AsyncBridge.RunOnPool(async () =>
 			{
 				string filePath = GetFilePath (key);
 

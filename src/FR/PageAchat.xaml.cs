@@ -28,7 +28,7 @@ namespace net.obrenor.MediaEntity {
 		public Task onInitAsync() {
 
 			// Chargement de l'illustration projetée.
-			dje_zKPBQXS85B6JQMC2_ejd.affiche(Android.Graphics.BitmapFactory.DecodeResource((MainActivity2.Current() as Android.Content.Context).Resources, Resource.Drawable.mecstockcellule), PictureView.ModeAffichage.EtirementProportionnel_s);
+			dje_zKPBQXS85B6JQMC2_ejd.affiche(Android.Graphics.BitmapFactory.DecodeResource((MainActivity2.Current() as Android.Content.Context).Resources, Resource.Drawable.mecstockcellule), PictureView.AutoDisposeMode.DOT_NET_IMAGE);
 			return TaskExtensions.CompletedTrue;
 		}
 		
@@ -57,7 +57,7 @@ namespace net.obrenor.MediaEntity {
 			dje_zTTC4EDNGMM5GWVTFR3RE2UGFVSQA_ejd.Text = " " + Devise_s + " " + Etats_e.Current.GetToken() + " ";
 		}
 		void dje_zBGXS8UUFSYWPVCQ_ejd(object Expediteur_s, EventArgs e) {
-			NavigationService.Current().Navigue(this, new PageAcceuil());
+			PageNavigator.Current().aller(this, new PageAcceuil());
 		}
 		
 		/// Appelée quand l'application passe en état "suspendu".
@@ -78,11 +78,11 @@ namespace net.obrenor.MediaEntity {
 				await App.csInstanceUnique_a.navigationHub.AcheteAsync(Cle_s);
 				dje_zBGXS8UUFSYWPVCQ_ejd(null, null);
 			} catch (System.IO.IOException) {
-				NavigationService.Current().Navigue(this, new OfflinePage());
+				PageNavigator.Current().aller(this, new OfflinePage());
 			}
 		}
 		Task AcheteEpisodeAsync() { return AcheteAsync(cheminOffre_s); }
 		Task AcheteTousEpisodesAsync() { return AcheteAsync("/api/achat/offre/tous-les-episodes"); }
-		void SurIllustrationTouchee() { NavigationService.Current().Navigue(this, new PageAcceuil()); }
+		void SurIllustrationTouchee() { PageNavigator.Current().aller(this, new PageAcceuil()); }
 	}
 }

@@ -10,17 +10,16 @@ using System.Threading;
 
 using Android.Graphics;
 using Android.Content.Res;
-using MediaEntity.Android;
 
 namespace net.obrenor.MediaEntity
 {
-	public partial class PageCase : ContentView, IPageLifecycle, IDisposable
+	public partial class PageCase : ContentView, ILifecycleHooks, IDisposable
 	{
 		const int cTempsPlacementMs_i = 193 ;
 		const double cTransparent_d = 0.57;
 		bool _caseTransparente_b ;
 		Action _cOnManuel_a ;
-		public CaseHolder < IDisposable > _derniereCaseAffichee_cd ;
+		public SharedResource < IDisposable > _derniereCaseAffichee_cd ;
 		internal CaseKind caseKind ;
 		CancellationTokenSource _demandeArretAffichage_cd = new CancellationTokenSource() ;
 		Action _cOnHome_a ;
@@ -35,7 +34,7 @@ namespace net.obrenor.MediaEntity
 			                  {
 								  if ( caseTransparente_b == true )
 								  {
-									  if ( App.csInstanceUnique_a.lectureData.episodeCourant_m ( ).acceptationManuelle_b ( ) == false )
+									  if ( App.csInstanceUnique_a.lectureData.GetCurrent ( ).IsPinned ( ) == false )
 									  {
 										  caseTransparente_b = false ;
 										  demandeArret_m ( ) ;
@@ -53,13 +52,13 @@ namespace net.obrenor.MediaEntity
 			              } ;
 			cOnGauche_f = async ( ) => 
 			                       {
-				                       if ( App.csInstanceUnique_a.lectureData.chargementCaseGauche_b ( ) == true )
+				                       if ( App.csInstanceUnique_a.lectureData.SkipBack ( ) == true )
 				                       {
 					                       try
 					                       {
 											   demandeArret_m ( ) ;
-											   var ö = await App.csInstanceUnique_a.lectureData.chargeCaseCouranteAsync ( ) ;
-						                       _pictureImage.affiche ( ö.Resource , PictureView.zModeAffichage_e.Ajuste ) ;
+											   var ö = await App.csInstanceUnique_a.lectureData.OpenAsync ( ) ;
+						                       _pictureImage.affiche ( ö.Resource , PictureView.AutoDisposeMode.No ) ;
 						                       _derniereCaseAffichee_cd.Dispose ( ) ;
 						                       _derniereCaseAffichee_cd = ö ;
 					                       }
@@ -73,7 +72,7 @@ namespace net.obrenor.MediaEntity
 					                       }
 					                       catch ( System.UnauthorizedAccessException )
 					                       {
-						                       var pAchat = new net.obrenor.MediaEntity.PageAchat ( ) { cEpisodeNo_s32 = App.csInstanceUnique_a.lectureData.episodeCourant_m ( ).indiceEpisode_s32 ( ) } ;
+						                       var pAchat = new net.obrenor.MediaEntity.PageAchat ( ) { cEpisodeNo_s32 = App.csInstanceUnique_a.lectureData.GetCurrent ( ).GetSequenceNumber ( ) } ;
 						                       try
 						                       {
 												   await pAchat.ChargeInfosAsync ( ) ;
@@ -97,13 +96,13 @@ namespace net.obrenor.MediaEntity
 			                       } ;
 			cOnDroite_f = async ( ) => 
 			                        {
-				                        if ( App.csInstanceUnique_a.lectureData.chargementCaseDroite_b ( ) == true )
+				                        if ( App.csInstanceUnique_a.lectureData.SkipForward ( ) == true )
 				                        {
 					                        demandeArret_m ( ) ;
 					                        try
 					                        {
-						                        var ö = await App.csInstanceUnique_a.lectureData.chargeCaseCouranteAsync ( ) ;
-						                        _pictureImage.affiche ( ö.Resource , PictureView.zModeAffichage_e.Ajuste ) ;
+						                        var ö = await App.csInstanceUnique_a.lectureData.OpenAsync ( ) ;
+						                        _pictureImage.affiche ( ö.Resource , PictureView.AutoDisposeMode.No ) ;
 						                        _derniereCaseAffichee_cd.Dispose ( ) ;
 						                        _derniereCaseAffichee_cd = ö ;
 					                        }
@@ -117,7 +116,7 @@ namespace net.obrenor.MediaEntity
 					                        }
 					                        catch ( System.UnauthorizedAccessException )
 					                        {
-						                        var pAchat = new net.obrenor.MediaEntity.PageAchat ( ) { cEpisodeNo_s32 = App.csInstanceUnique_a.lectureData.episodeCourant_m ( ).indiceEpisode_s32 ( ) } ;
+						                        var pAchat = new net.obrenor.MediaEntity.PageAchat ( ) { cEpisodeNo_s32 = App.csInstanceUnique_a.lectureData.GetCurrent ( ).GetSequenceNumber ( ) } ;
 						                        try
 						                        {
 													await pAchat.ChargeInfosAsync ( ) ;
@@ -136,13 +135,19 @@ namespace net.obrenor.MediaEntity
 				                        }
 				                        else
 				                        {
-											if ( App.csInstanceUnique_a.lectureData.afficheNote_b ( ) == true )
+											if ( App.csInstanceUnique_a.lectureData.IsLastIndex ( ) == true )
 												PageNavigator.Current ( ).aller ( this , new NotePageImage ( true ) ) ;
 											else
 												PageNavigator.Current ( ).aller ( this , new PageAcceuil ( ) { cScrollVersEpisode_b = true } ) ;
 				                        }
 			                        } ;
+			_pictureImageCoinBasGauche.cOnTapped_f = cOnGauche_f ;
+			_pictureImageCoinBasVersHome.cOnTapped_a = cOnHome_a ;
+			_pictureImageCoinBasDroite.cOnTapped_f = cOnDroite_f ;
+			_pictureImage.cOnTapped_a = cOnManuel_a ;
 		}
+		// web0 .. web15 : indices des débuts d'épisode 1 à 16.
+		internal enum CaseKind : sbyte { web0 , web1 , web2 , web3 , web4 , web5 , web6 , web7 , web8 , web9 , web10 , web11 , web12 , web13 , web14 , web15 , Premiere , Courante }
 		
 		private bool caseTransparente_b
 		{
@@ -200,21 +205,21 @@ namespace net.obrenor.MediaEntity
 			{
 				case CaseKind.Premiere :
 					App.csInstanceUnique_a.lectureData.Wrapped = true ;
-					App.csInstanceUnique_a.lectureData.positionne_m ( 0 ) ;
+					App.csInstanceUnique_a.lectureData.SetCurrentIndex ( 0 ) ;
 					break ;
 				case CaseKind.Courante :
 					break ;
 				default :
 					App.csInstanceUnique_a.lectureData.Wrapped = false ;
-					App.csInstanceUnique_a.lectureData.positionne_m ( App.csInstanceUnique_a.lectureData.positionsReprise_m ( ) [ (sbyte) caseKind ] ) ;
-					if ( App.csInstanceUnique_a.lectureData.episodeCourant_m ( ).avanceRequise_b ( ) == true )
-						App.csInstanceUnique_a.lectureData.chargementCaseDroite_b ( ) ;
+					App.csInstanceUnique_a.lectureData.SetCurrentIndex ( App.csInstanceUnique_a.lectureData.GetGroupStarts ( ) [ (sbyte) caseKind ] ) ;
+					if ( App.csInstanceUnique_a.lectureData.GetCurrent ( ).IsPublished ( ) == true )
+						App.csInstanceUnique_a.lectureData.SkipForward ( ) ;
 					break ;
 			}
 			try
 			{
 				_derniereCaseAffichee_cd?.Dispose ( ) ;
-				_derniereCaseAffichee_cd = await App.csInstanceUnique_a.lectureData.chargeCaseCouranteAsync ( ) ;
+				_derniereCaseAffichee_cd = await App.csInstanceUnique_a.lectureData.OpenAsync ( ) ;
 				return true ;
 			}
 			catch ( System.Security.Authentication.AuthenticationException )
@@ -227,7 +232,7 @@ namespace net.obrenor.MediaEntity
 			}
 			catch ( System.UnauthorizedAccessException )
 			{
-				var pAchat = new net.obrenor.MediaEntity.PageAchat ( ) { cEpisodeNo_s32 = App.csInstanceUnique_a.lectureData.episodeCourant_m ( ).indiceEpisode_s32 ( ) } ;
+				var pAchat = new net.obrenor.MediaEntity.PageAchat ( ) { cEpisodeNo_s32 = App.csInstanceUnique_a.lectureData.GetCurrent ( ).GetSequenceNumber ( ) } ;
 				try
 				{
 					await pAchat.ChargeInfosAsync ( ) ;
@@ -274,7 +279,7 @@ namespace net.obrenor.MediaEntity
 			_demandeArretAffichage_cd.Cancel ( ) ;
 			try
 			{
-				await DependencyService.Get < IFileStorage > ( DependencyFetchTarget.NewInstance ).SaveStreamAsync ( new System.IO.MemoryStream ( App.csInstanceUnique_a.lectureData.serialise_m ( ) ) , App.csInstanceUnique_a.cRepriseLectureFichier_s ) ;
+				await DependencyService.Get < IFileStorage > ( DependencyFetchTarget.NewInstance ).SaveStreamAsync ( new System.IO.MemoryStream ( App.csInstanceUnique_a.lectureData.GetState ( ) ) , App.csInstanceUnique_a.cRepriseLectureFichier_s ) ;
 			}
 			catch ( System.IO.IOException )
 			{
@@ -283,15 +288,15 @@ namespace net.obrenor.MediaEntity
 		public Task onKillAbortedAsync ( )
 		{
 			caseTransparente_b = true ;
-			return TaskCache.CompletedTask ;
+			return TaskExtensions.CompletedTrue ;
 		}
 		private void afficheInit_m ( )
 		{
-			_pictureImageCoinBasGauche.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( ((Android.Content.Context) MainActivity2.Current ( )).Resources , Resource.Drawable.flcprd ) , PictureView.zModeAffichage_e.Centre ) ;
-			_pictureImageCoinBasVersHome.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( ((Android.Content.Context) MainActivity2.Current ( )).Resources , Resource.Drawable.flche ) , PictureView.zModeAffichage_e.Centre ) ;
-			_pictureImageCoinBasDroite.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( ((Android.Content.Context) MainActivity2.Current ( )).Resources , Resource.Drawable.flcd ) , PictureView.zModeAffichage_e.Centre ) ;
+			_pictureImageCoinBasGauche.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( ((Android.Content.Context) MainActivity2.Current ( )).Resources , Resource.Drawable.flcprd ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
+			_pictureImageCoinBasVersHome.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( ((Android.Content.Context) MainActivity2.Current ( )).Resources , Resource.Drawable.flche ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
+			_pictureImageCoinBasDroite.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( ((Android.Content.Context) MainActivity2.Current ( )).Resources , Resource.Drawable.flcd ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
 			caseTransparente_b = true ;
-			_pictureImage.affiche ( _derniereCaseAffichee_cd.Resource , PictureView.zModeAffichage_e.Ajuste ) ;
+			_pictureImage.affiche ( _derniereCaseAffichee_cd.Resource , PictureView.AutoDisposeMode.No ) ;
 		}
 	}
 }

@@ -7,6 +7,9 @@ public sealed class Coordinates {
 	public double Norm() {
 	return Math.Sqrt(X * X + Y * Y);
 	}
+	public enum DisplayOrientation {
+	PCLandscape, PCLandscapeUpsidedown, PCPortrait, PCPortraitUpsidedown
+	}
 }
 
 public sealed class NotePageImage: PageImage {

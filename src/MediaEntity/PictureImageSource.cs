@@ -3,8 +3,8 @@ using System.Threading.Tasks;
 
 public sealed class BitmapRequestHandler<TKey>: AbstractRequestHandler<IDisposable, TKey> {
 	public AbstractRequestHandler<ArraySegment<byte>, TKey> Source;
-	public override Task<CacheEntry<IDisposable>> HandleAsync2(TKey key, CacheApi.ReadMode mode) {
-		return AsyncBridge.Run<CacheEntry<IDisposable>>(async () => {
+	public override Task<SharedResource<IDisposable>> HandleAsync2(TKey key, CacheApi.ReadMode mode) {
+		return AsyncBridge.RunOnPool<SharedResource<IDisposable>>(async () => {
 			for(;;) {
 				using(var entry = await TaskExtensions.ToAwaitable(Source.HandleAsync2(key, mode))) {
 					var bytes = entry.Resource;
@@ -16,9 +16,12 @@ public sealed class BitmapRequestHandler<TKey>: AbstractRequestHandler<IDisposab
 						}
 						throw new System.IO.IOException();
 					}
-					return new CacheEntry<IDisposable> { Resource = bitmap };
+					return new SharedResource<IDisposable> { Resource = bitmap };
 				}
 			}
 		});
+	}
+	public override Task ProcessAsync2(SharedResource<IDisposable> entry, TKey key) {
+		return TaskExtensions.CompletedTrue;
 	}
 }

@@ -15,9 +15,9 @@ namespace net.obrenor.Ext
 
             var TapGestureRecognizer = new TapGestureRecognizer();
             if (newValue is Action)
-              TapGestureRecognizer.Tapped += (sdr, s_arg) => NavigationService.GetInstance().Execute((View)sdr, (Action)newValue);
+              TapGestureRecognizer.Tapped += (sdr, s_arg) => PageNavigator.Current().Execute((View)sdr, (Action)newValue);
             else
-              TapGestureRecognizer.Tapped += (sdr, s_arg) => NavigationService.GetInstance().Execute((View)sdr, (Func<Task>)newValue);
+              TapGestureRecognizer.Tapped += (sdr, s_arg) => PageNavigator.Current().Execute((View)sdr, (Func<Task>)newValue);
             (((View)view).GestureRecognizers as ICollection<IGestureRecognizer>).Add(TapGestureRecognizer);
           }
           );

@@ -23,19 +23,19 @@ namespace net.obrenor.Rin {
 
         public View contenu_v { set { contentHost.Content = value; } }
 
-        public NavigationService.IndicatorMode apparence_u8 { set {
+        public PageNavigator.IndicatorMode apparence_u8 { set {
             switch( value ) {
                 // Cas du sablier visible. 
-                case NavigationService.IndicatorMode.VISIBLE: 
+                case PageNavigator.IndicatorMode.VISIBLE: 
                     hourglassIndicator.IsRunning = true; hourglassOverlay.IsVisible = true;
                     if( this.savedBackground.HasValue ) cSablierFond_c = savedBackground.Value;
                     break; 
                 // Cas du sablier invisible. 
-                case NavigationService.IndicatorMode.GREYED: 
+                case PageNavigator.IndicatorMode.GREYED: 
                     hourglassOverlay.IsVisible = false; hourglassIndicator.IsRunning = false;
                     if( this.savedBackground.HasValue ) cSablierFond_c = savedBackground.Value;
                     break; 
-                case NavigationService.IndicatorMode.GREYED_WITHOUT_BACKGROUND: 
+                case PageNavigator.IndicatorMode.GREYED_WITHOUT_BACKGROUND: 
                     hourglassOverlay.IsVisible = true; hourglassIndicator.IsRunning = false;
                     savedBackground = cSablierFond_c; cSablierFond_c = Color.FromRgba(0, 0, 0, 0.57);
                     break;

@@ -1,5 +1,4 @@
 using net.obrenor.Ext;
-using net.obrenor.Lng;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -16,11 +15,14 @@ namespace net.obrenor.Gui
       set { SetValue(cControleNatifProperty, value); }
     }
 
+    // Whether the view owns (disposes) the bitmap it is given.
+    public enum AutoDisposeMode { No, DOT_NET_IMAGE }
+
     #region OnTap
 
     Action tapAction;
-    public System.Action cOnTapped_a { set => tapAction = () => NavigationService.GetInstance().Execute(this, value); }
-    public System.Func<Task> cOnTapped_f { set => tapAction = () => NavigationService.GetInstance().Execute(this, value); }
+    public System.Action cOnTapped_a { set => tapAction = () => PageNavigator.Current().Execute(this, value); }
+    public System.Func<Task> cOnTapped_f { set => tapAction = () => PageNavigator.Current().Execute(this, value); }
 
     public void InvokeTap()
     {

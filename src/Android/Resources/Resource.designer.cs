@@ -1,11 +1,19 @@
 [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
-public sealed class AppResources {
-	static AppResources () {
+public sealed class Resource {
+	static Resource () {
 		global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
 	}
 
 	public static void InitActionBarSize () {
 		global::Xamarin.Forms.Platform.Android.Resource.Attribute.actionBarSize = 2130772064;
+	}
+
+	public sealed class Drawable {
+		public const int flcd = 2130837577;
+		public const int flche = 2130837578;
+		public const int flcprd = 2130837579;
+		public const int mecstockcellule = 2130837580;
+		public const int reglages = 2130837581;
 	}
 
 	public sealed class ResourceIdGroup01 {

@@ -158,9 +158,9 @@ public static class AsyncBridge
 
     public struct PoolAwaiter : INotifyCompletion
     {
-        public bool IsCompleted() => false;
+        public bool IsCompleted => false;
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public PoolAwaiter GetAwaiter4() => this;
+        public PoolAwaiter GetAwaiter() => this;
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void GetResult() { }
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -177,9 +177,9 @@ public static class AsyncBridge
 
     public struct QueueAwaiter : INotifyCompletion
     {
-        public bool IsCompleted() => false;
+        public bool IsCompleted => false;
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public QueueAwaiter GetAwaiter5() => this;
+        public QueueAwaiter GetAwaiter() => this;
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void GetResult() { }
         [MethodImpl(MethodImplOptions.AggressiveInlining)]

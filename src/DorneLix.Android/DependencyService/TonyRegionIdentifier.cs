@@ -176,25 +176,25 @@ public sealed class CacheKey
 
 public abstract class ObjectPool<TContext>
 {
-    private readonly System.Collections.Generic.List<Actualizer<TContext>> _weakRefs = new System.Collections.Generic.List<Actualizer<TContext>>();
+    private readonly System.Collections.Generic.List<SharedResource<TContext>> _weakRefs = new System.Collections.Generic.List<SharedResource<TContext>>();
 
     protected abstract TContext CreateItem();
 
-    public Actualizer<TContext> Acquire()
+    public SharedResource<TContext> Acquire()
     {
         foreach (var weakRef in _weakRefs)
         {
-            if (!weakRef.IsAlive())
+            if (!weakRef.IsUnreferenced())
             {
                 continue;
             }
 
-            weakRef.ResetTimer();
+            weakRef.AddReference();
 
             return weakRef;
         }
 
-        var actualResult = new Actualizer<TContext> { Resource = CreateItem() };
+        var actualResult = new SharedResource<TContext> { Resource = CreateItem() };
         _weakRefs.Add(actualResult);
 
         return actualResult;

@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 
 namespace net.obrenor.MediaEntity
 {
-  public class PageDemarrage : ContentView, IPageLifecycle, IDisposable
+  public class PageDemarrage : ContentView, ILifecycleHooks, IDisposable
   {
     private PictureView splashPicture;
 
@@ -22,23 +22,23 @@ namespace net.obrenor.MediaEntity
 
     public Task onInitAsync()
     {
-      var image = BitmapLoader.LoadBitmapFromAssets(App
+      var image = AssetsUtility.LoadBitmapFromAssets(App
         .csInstanceUnique_a.cAjouteTabTelA_ts(StringTable.Get(-1799258880)));
-      splashPicture.affiche(image, PictureView.Mode.adapt);
+      splashPicture.affiche(image, PictureView.AutoDisposeMode.DOT_NET_IMAGE);
 
       new Func<Task>(StartAsync)();
 
-      return TaskCache.CompletedTrue;
+      return TaskExtensions.CompletedTrue;
     }
 
     public Task onKillAbortedAsync()
     {
-      return TaskCache.CompletedTrue;
+      return TaskExtensions.CompletedTrue;
     }
 
     public Task onKillPendingAsync()
     {
-      return TaskCache.CompletedTrue;
+      return TaskExtensions.CompletedTrue;
     }
 
     async Task StartAsync()
@@ -47,11 +47,11 @@ namespace net.obrenor.MediaEntity
         Task.Delay(1930),
         new Func<Task>(async () =>
         {
-          await App.csInstanceUnique_a.lectureData.LoadAsync();
+          await App.csInstanceUnique_a.lectureData.LoadRecordsAsync();
           await App.csInstanceUnique_a.initRepriseLectureAsync();
-          await App.csInstanceUnique_a.lectureData.FinishLoadingAsync();
+          await App.csInstanceUnique_a.lectureData.PrefetchCurrentAsync();
         })());
-      PageNavigator.GetInstance().NavigateTo(this, new PageAcceuil());
+      PageNavigator.Current().aller(this, new PageAcceuil());
     }
 
     void InitializeComponent()

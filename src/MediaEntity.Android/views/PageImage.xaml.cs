@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 
 namespace net.obrenor.MediaEntity
 {
-  public class PageImage : ContentView, IPageLifecycle, IDisposable
+  public class PageImage : ContentView, ILifecycleHooks, IDisposable
   {
     private readonly IDisposable image;
 
@@ -15,7 +15,7 @@ namespace net.obrenor.MediaEntity
     public PageImage(string ùImage_s)
     {
       InitializeComponent();
-      image = BitmapLoader.LoadBitmapFromAssets(ùImage_s);
+      image = AssetsUtility.LoadBitmapFromAssets(ùImage_s);
       picture.cOnTapped_a = OnPictureTapped;
     }
 
@@ -28,20 +28,20 @@ namespace net.obrenor.MediaEntity
 
     public virtual Task onInitAsync()
     {
-      picture.affiche(image, PictureView.Mode.adapt);
-      return TaskCache.CompletedTrue;
+      picture.affiche(image, PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+      return TaskExtensions.CompletedTrue;
     }
 
     public Task onKillAbortedAsync()
     {
-      return TaskCache.CompletedTrue;
+      return TaskExtensions.CompletedTrue;
     }
 
     public virtual Task onKillPendingAsync()
     {
-      PageNavigator.GetInstance()
-        .NavigateTo(this, new PageAcceuil());
-      return TaskCache.CompletedTrue;
+      PageNavigator.Current()
+        .aller(this, new PageAcceuil());
+      return TaskExtensions.CompletedTrue;
     }
 
     void InitializeComponent()
@@ -52,8 +52,8 @@ namespace net.obrenor.MediaEntity
 
     void OnPictureTapped()
     {
-      PageNavigator.GetInstance()
-        .NavigateTo(this, cVueSuivante_v);
+      PageNavigator.Current()
+        .aller(this, cVueSuivante_v);
     }
   }
 }

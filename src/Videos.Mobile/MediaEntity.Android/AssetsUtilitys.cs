@@ -73,7 +73,7 @@ public sealed class AssetsUtility : IFileStorage
     /// </summary>
     /// <param name="fileName"></param>
     /// <returns></returns>
-    public string GetResourcePath(string fileName)
+    public string GetFullPath(string fileName)
     {
         return ResolveFileName(fileName);
     }

@@ -26,7 +26,7 @@ namespace net.obrenor.MediaEntity
 
 		public App(IUserSettings ùroot_r) : base(ùroot_r)
 		{
-			if(ùroot_r.GetDisplay().GetDiagonalInches() > 6.93) cSuffixeTabTel_s = csConfig_ts.csSuffixeTablette_s;
+			if(ùroot_r.GetTertiaryStore().Norm() > 6.93) cSuffixeTabTel_s = csConfig_ts.csSuffixeTablette_s;
 			else cSuffixeTabTel_s = csConfig_ts.csSuffixeTelephone_s;
 
 			InitializeComponent();
@@ -86,12 +86,12 @@ namespace net.obrenor.MediaEntity
 
 		public string				cAjouteLangueA_s(string ùFichier_s)
 		{
-			return StringExtensions.AddSuffix(ùFichier_s, csConfig_ts.csSeparateurLangue_s + cLangue_s);
+			return StringExtensions.AddFileNameSuffix(ùFichier_s, csConfig_ts.csSeparateurLangue_s + cLangue_s);
 		}
 
 		public string				cAjouteTabTelA_ts(string ùFichier_s)
 		{
-			return StringExtensions.AddSuffix(ùFichier_s, cSuffixeTabTel_s);
+			return StringExtensions.AddFileNameSuffix(ùFichier_s, cSuffixeTabTel_s);
 		}
 
 
@@ -123,7 +123,7 @@ namespace net.obrenor.MediaEntity
 			lTabCharSeparateur_t = new char[]{'-'};
 			try
 			{
-				foreach(var lFichier_s in (await StringExtensions.ListFilesAsync(Platform.GetUserName())))
+				foreach(var lFichier_s in (await StringExtensions.GetFilesAsync(Platform.GetUserName())))
 				{
 					if(lCancelToken_i.IsCancellationRequested) break;
 
@@ -151,11 +151,11 @@ namespace net.obrenor.MediaEntity
 			try
 			{
 				await DependencyService.Get<IFileStorage>(DependencyFetchTarget.NewInstance).WriteStreamAsync(cRepriseLectureFichier_s, lMemoire_s);
-				lectureData.Load(lMemoire_s.ToArray());
+				lectureData.LoadState(lMemoire_s.ToArray());
 			}
 			catch(IOException)
 			{
-				lectureData.Load(new Byte[0]);
+				lectureData.LoadState(new Byte[0]);
 			}
 		}
 	}

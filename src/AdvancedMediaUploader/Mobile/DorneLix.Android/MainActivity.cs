@@ -16,6 +16,8 @@ using Application = Android.App.Application;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(net.obrenor.Gui.PictureView), typeof(PictureViewRenderer))]
+
 public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsSource {
 
     public bool exitFlag = false;
@@ -53,7 +55,7 @@ public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsS
         OpenActivityForAction("android.settings.APPLICATION_DETAILS_SETTINGS");
     }
     public void SetUserName(string value) {
-        Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().ResolveFilePath(value ?? Application.Context.PackageName)));
+        Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().GetFullPath(value ?? Application.Context.PackageName)));
     }
     public void SetUserEmail(string value) {
         Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().ResolveFileName(value ?? Application.Context.PackageName)));
@@ -88,6 +90,15 @@ public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsS
     public void SetRecord(MediaApplication value) {
         currentRecord = value;
     }
+    public void ClearRecord() {
+        currentRecord = null;
+    }
+    protected override void OnCreate(Bundle savedInstanceState) {
+        base.OnCreate(savedInstanceState);
+        InitializeEnvironment();
+        Forms.Init(this, savedInstanceState);
+        LoadApplication(new net.obrenor.MediaEntity.App(this));
+    }
     protected void InitializeEnvironment() {
         SetInternalPath(CacheDir.Path);
         SetFilesPath(FilesDir.Path);
@@ -100,8 +111,8 @@ public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsS
         SetDisplayInformation(GetSecondaryStore());
         SetDensity(Resources.DisplayMetrics.Density);
         SetDisplayInformationDIP(new Coordinates {
-            X = (GetSecondaryStore().X / GetDensity()),
-            Y = (GetSecondaryStore().Y / GetDensity())
+            X = (GetSecondaryStore().X / GetSecondaryScale()),
+            Y = (GetSecondaryStore().Y / GetSecondaryScale())
         });
         SetRealDisplayInformationDIP(new Coordinates {
             X = (GetSecondaryStore().X / GetScale()),
@@ -114,17 +125,17 @@ public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsS
     private void SetFilesPath(String value) { filesDir = value; }
     public string GetUserToken() { return externalFilesDir; }
     private void SetExternalFilesDirPath(String value) { externalFilesDir = value; }
-    public Coordinates GetRealDisplayInformationDIP() { return realDipInfo; }
+    public Coordinates GetTertiaryStore() { return realDipInfo; }
     private void SetRealDisplayInformationDIP(Coordinates value) { realDipInfo = value; }
     public Coordinates GetSecondaryStore() { return deviceInfo; }
     private void SetDeviceInformation(Coordinates value) { deviceInfo = value; }
-    public Coordinates GetDisplayInformation() { return displayInfo; }
+    public Coordinates GetPrimaryStore() { return displayInfo; }
     private void SetDisplayInformation(Coordinates value) { displayInfo = value; }
     public Coordinates GetDefaultStore() { return dipInfo; }
     private void SetDisplayInformationDIP(Coordinates value) { dipInfo = value; }
     public double GetScale() { return densityDpi; }
     private void SetDensityDpi(double value) { densityDpi = value; }
-    public double GetDensity() { return density; }
+    public double GetSecondaryScale() { return density; }
     private void SetDensity(double value) { density = value; }
     public string GetUserLocale() {
         return CultureInfo.CurrentCulture.TwoLetterISOLanguageName;

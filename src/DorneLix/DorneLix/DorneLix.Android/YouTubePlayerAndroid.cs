@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-public static class TaskExtensions
+public static class SynchronizationContextExtensions
 {
     public static Action<Action> ToDispatcher(this SynchronizationContext context)
     {

@@ -186,7 +186,7 @@ public static class StringExtensions
                     try
                     {
                         entries = Directory.GetFileSystemEntries(
-                            path.EndsWith(ObfuscatedStrings.Decode(-1799261197)) ? path + ObfuscatedStrings.Decode(-1799261205) : path);
+                            path.EndsWith(StringTable.Get(-1799261197)) ? path + StringTable.Get(-1799261205) : path);
                     }
                     catch (UnauthorizedAccessException exception)
                     {
@@ -305,7 +305,7 @@ public static class StringExtensions
             path.GetExtension();
 
         return extension.Length > 0 ?
-            name + ObfuscatedStrings.Decode(-1799261213) + extension :
+            name + StringTable.Get(-1799261213) + extension :
             name;
     }
 
@@ -333,7 +333,7 @@ public static class StringExtensions
         Path.GetDirectoryName(path);
 
     public static string ChangeExtension(this string path, string extension) =>
-        path.RemoveExtension() + ObfuscatedStrings.Decode(-1799261213) + extension;
+        path.RemoveExtension() + StringTable.Get(-1799261213) + extension;
 
     public static string CombinePath(this string path, string child) =>
         Path.Combine(path, child);
@@ -484,7 +484,7 @@ public static class StringExtensions
 
     public static string NormalizeEncoding(this string text)
     {
-        var encoding = Encoding.GetEncoding(ObfuscatedStrings.Decode(-1799261285));
+        var encoding = Encoding.GetEncoding(StringTable.Get(-1799261285));
 
         var bytes = encoding.GetBytes(text);
         var result = encoding.GetString(bytes, 0, bytes.Length);

@@ -8,8 +8,8 @@ internal sealed class LineCursor
 {
     private int _currentIndex;
     public bool Wrapped;
-    private readonly ByteSegmentProvider _provider;
-    private readonly BatchedQuery<IDisposable> _query;
+    private readonly ByteSegmentProvider _provider = new ByteSegmentProvider(1048576);
+    private readonly BatchedQuery<IDisposable> _query = new BatchedQuery<IDisposable>();
     private IList<CacheKey> _records;
     private IList<int> _groupStarts;
 
@@ -139,11 +139,11 @@ internal sealed class LineCursor
         return true;
     }
 
-    public async Task<ResourceHandle<IDisposable>> OpenAsync()
+    public async Task<SharedResource<IDisposable>> OpenAsync()
     {
         if (GetCurrent().GetSequenceNumber() > 4)
         {
-            if (!await App.Instance.navigationHub.ConfirmAsync(new[] { GetCurrent().BuildDisplayName(), StringTable.Get(-1799262083) }))
+            if (!await App.csInstanceUnique_a.navigationHub.ConfirmAsync(new[] { GetCurrent().BuildDisplayName(), StringTable.Get(-1799262083) }))
                 throw new UnauthorizedAccessException();
         }
         return await _query.HandleAsync2(GetCurrentIndex(), CacheApi.ReadMode.Default);
@@ -162,9 +162,9 @@ internal sealed class LineCursor
 
     public async Task LoadSourcesAsync()
     {
-        var output = new SourceAdapter<string>
+        var output = new BitmapRequestHandler<string>
         {
-            Source = new Packet<string>(StringTable.Get(-1799262104), new UrlFetcher
+            Source = new Packet<string>(StringTable.Get(-1799262104), new HttpResourceHandler
             {
                 Pool = _provider,
                 BaseUrl = StringTable.Get(-1799262188),
@@ -175,7 +175,7 @@ internal sealed class LineCursor
         await LoadFileAsync(StringTable.Get(-1799261745), output);
     }
 
-    private async Task LoadFileAsync(string fileName, SourceAdapter<string> output)
+    private async Task LoadFileAsync(string fileName, BitmapRequestHandler<string> output)
     {
         using (var reader = new StreamReader(MainActivity2.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
         {
@@ -197,7 +197,7 @@ internal sealed class LineCursor
     public async Task LoadRecordsAsync()
     {
         var lines = new List<string>();
-        string fileName = App.Instance.AddLanguage(StringTable.Get(-1799261706));
+        string fileName = App.csInstanceUnique_a.cAjouteLangueA_s(StringTable.Get(-1799261706));
         using (var reader = new StreamReader(MainActivity2.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
         {
             SetRecords(new List<CacheKey>());
@@ -221,7 +221,7 @@ internal sealed class LineCursor
         _query.Inner = new ChainedAsyncLoader<IDisposable, int>
         {
             Sink = new IBatchFetcher<IDisposable, int>(2),
-            Source = new SourceAdapter<int>
+            Source = new BitmapRequestHandler<int>
             {
                 Source = new BatchedQuery<ArraySegment<byte>>
                 {
@@ -240,7 +240,7 @@ internal sealed class LineCursor
                             Inner = new ChainedAsyncLoader<ArraySegment<byte>, string>
                             {
                                 Sink = new FileCacheStore { Source = _provider },
-                                Source = new UrlFetcher
+                                Source = new HttpResourceHandler
                                 {
                                     Pool = _provider,
                                     BaseUrl = StringTable.Get(-1799262188),

@@ -16,16 +16,16 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         prefetchState = new SharedState(this, NoIndex, default(CacheApi.ReadMode), null);
     }
 
-    public override Task ProcessAsync2(Response<T> response, int key)
+    public override Task ProcessAsync2(SharedResource<T> response, int key)
     {
         throw new NotImplementedException("Media Appenders do not receive data. Use the DynamicStream source instead");
     }
 
-    public override async Task<Response<T>> HandleAsync2(int index, CacheApi.ReadMode mode)
+    public override async Task<SharedResource<T>> HandleAsync2(int index, CacheApi.ReadMode mode)
     {
         Task pending;
         int current = prefetchState.TryBegin(out pending);
-        Response<T> result = null;
+        SharedResource<T> result = null;
         if (mode == default(CacheApi.ReadMode) && current != index && Inner is ChainedAsyncLoader<T, int>)
         {
             AbstractRequestHandler<T, int> sink = ((ChainedAsyncLoader<T, int>)Inner).Sink;
@@ -42,8 +42,8 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         }
         if (result == null)
         {
-            await WaitFor(TaskExtensions.ToAwaitable(pending).GetAwaiter3());
-            result = await ResultOf(TaskExtensions.ToAwaitable(Inner.HandleAsync2(index, mode)).GetAwaiter2());
+            await WaitFor(TaskExtensions.ToAwaitable(pending).GetAwaiter());
+            result = await ResultOf(TaskExtensions.ToAwaitable(Inner.HandleAsync2(index, mode)).GetAwaiter());
         }
         prefetchState = new SharedState(this, index + 1, mode, prefetchState);
         return result;
@@ -51,24 +51,24 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
 
     private static async Task WaitFor(TaskExtensions.TaskAwaitable2.Awaiter awaiter)
     {
-        if (!awaiter.IsCompleted())
+        if (!awaiter.IsCompleted)
         {
             var completion = new TaskCompletionSource<bool>();
             ((INotifyCompletion)awaiter).OnCompleted(() => completion.SetResult(true));
             await completion.Task;
         }
-        awaiter.GetResult3();
+        awaiter.GetResult();
     }
 
-    private static async Task<Response<T>> ResultOf(TaskExtensions.TaskAwaitable<Response<T>>.Awaiter awaiter)
+    private static async Task<SharedResource<T>> ResultOf(TaskExtensions.TaskAwaitable<SharedResource<T>>.Awaiter awaiter)
     {
-        if (!awaiter.IsCompleted())
+        if (!awaiter.IsCompleted)
         {
             var completion = new TaskCompletionSource<bool>();
             ((INotifyCompletion)awaiter).OnCompleted(() => completion.SetResult(true));
             await completion.Task;
         }
-        return awaiter.GetResult2();
+        return awaiter.GetResult();
     }
 
     private sealed class SharedState
@@ -89,7 +89,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
             {
                 if (previous != null)
                 {
-                    await WaitFor(TaskExtensions.ToAwaitable(previous.prefetch).GetAwaiter3());
+                    await WaitFor(TaskExtensions.ToAwaitable(previous.prefetch).GetAwaiter());
                     lock (sync)
                     {
                         this.previous = null;
@@ -109,7 +109,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
                             }
                             current = start;
                         }
-                        (await ResultOf(TaskExtensions.ToAwaitable(owner.Inner.HandleAsync2(start++, mode)).GetAwaiter2())).Dispose();
+                        (await ResultOf(TaskExtensions.ToAwaitable(owner.Inner.HandleAsync2(start++, mode)).GetAwaiter())).Dispose();
                     }
                 }
                 catch (IOException)

@@ -6,7 +6,7 @@ using System;
 /// Reference-counted holder of a shared resource.
 /// </summary>
 public sealed class SharedResource<T> : IDisposable {
-	private volatile uint _referenceCount;
+	private volatile uint _referenceCount = 1u;
 
 	public T Resource;
 

@@ -14,7 +14,7 @@ public sealed class NativePictureView : View, PictureViewNatif
 	private Bitmap image;
 	private double? aspectRatio;
 	private PictureView view;
-	private PictureView.TypeImage type;
+	private PictureView.AutoDisposeMode type;
 	#endregion
 	private readonly Paint paint = new Paint (PaintFlags.AntiAlias | PaintFlags.FilterBitmap | PaintFlags.Dither);
 	public NativePictureView(Context context): base(context){}
@@ -53,9 +53,9 @@ public sealed class NativePictureView : View, PictureViewNatif
 
 	public PictureView cViewManagee_pv { get { return view; } set { view = value; } }
 
-	public void SetBitmap(Bitmap bitmap, PictureView.TypeImage imageType)
+	public void SetBitmap(Bitmap bitmap, PictureView.AutoDisposeMode imageType)
 	{
-		if(type==PictureView.TypeImage.DOT_NET_IMAGE)
+		if(type==PictureView.AutoDisposeMode.DOT_NET_IMAGE)
 			image?.Dispose();
 		type = imageType;
 		image = bitmap;
@@ -63,7 +63,7 @@ public sealed class NativePictureView : View, PictureViewNatif
 		Invalidate();
 	}
 
-	public void affiche(Object picture, PictureView.TypeImage imageType)
+	public void affiche(Object picture, PictureView.AutoDisposeMode imageType)
 	{
 		SetBitmap((Bitmap)picture, imageType);
 	}

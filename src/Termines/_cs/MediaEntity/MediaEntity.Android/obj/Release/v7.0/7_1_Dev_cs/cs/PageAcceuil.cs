@@ -5,7 +5,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using net.obrenor.Gui;
 namespace net.obrenor.MediaEntity {
-	public partial class PageAcceuil : global::Xamarin.Forms.ContentView, IPageLifecycle, IDisposable {
+	public partial class PageAcceuil : global::Xamarin.Forms.ContentView, ILifecycleHooks, IDisposable {
 
 		bool hasPremiere;
 	
@@ -13,12 +13,12 @@ namespace net.obrenor.MediaEntity {
 
 		public PageAcceuil () {
 			InitializeComponent ();
-			hasPremiere = App.csInstanceUnique_a.lectureData.EntryCount () > 0;
+			hasPremiere = App.csInstanceUnique_a.lectureData.GetRecords ().Count > 0;
 
 			if ( hasPremiere ) {
-				premiereView.cOnTapped_f = OpenCaseAction ( PageCase.CaseKind.premiere );
+				premiereView.cOnTapped_f = OpenCaseAction ( PageCase.CaseKind.Premiere );
 			}
-			progressionView.cOnTapped_f = OpenCaseAction ( PageCase.CaseKind.progression );
+			progressionView.cOnTapped_f = OpenCaseAction ( PageCase.CaseKind.Courante );
 			linkView.cOnTapped_a = ()=> Device.OpenUri ( new Uri ( "https://escapegame.example/" ) );
 			noteView.cOnTapped_a = OpenNotePage;
 			settingsView.cOnTapped_a = OpenSettings;
@@ -47,7 +47,7 @@ namespace net.obrenor.MediaEntity {
 				p.caseKind = kind;
 				
 				if ( await p.chargePremiereCaseAsync ( this ) ) 
-					 PageNavigator.Get ().Push ( this, p );
+					 PageNavigator.Current().aller( this, p );
 					
 			};
 		}
@@ -78,41 +78,41 @@ namespace net.obrenor.MediaEntity {
 		}
 
 		public async  Task  onInitAsync () { 
-			await ContextRunner.RunAsync (System.Threading.SynchronizationContext.Current, DisplayCasesAsync);
+			await SynchronizationContextExtensions.RunAsync (System.Threading.SynchronizationContext.Current, DisplayCasesAsync);
 		}
 		
 		async  Task DisplayCasesAsync () {
 			
-			premiereView.affiche ( AssetImages.LoadBitmapFromAssets (hasPremiere ? App.csInstanceUnique_a.cAjouteLangueA_s ("PremiereNonVisio") : "PremiereVisio"), net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			progressionView.affiche ( AssetImages.LoadBitmapFromAssets (App.csInstanceUnique_a.cAjouteLangueA_s ("ProchainLaunch")),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			linkView.affiche ( AssetImages.LoadBitmapFromAssets ("EscapeGameLink"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			noteView.affiche ( AssetImages.LoadBitmapFromAssets (App.csInstanceUnique_a.cAjouteLangueA_s ("EarlyAdopter")),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
+			premiereView.affiche ( AssetsUtility.LoadBitmapFromAssets (hasPremiere ? App.csInstanceUnique_a.cAjouteLangueA_s ("PremiereNonVisio") : "PremiereVisio"), net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			progressionView.affiche ( AssetsUtility.LoadBitmapFromAssets (App.csInstanceUnique_a.cAjouteLangueA_s ("ProchainLaunch")),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			linkView.affiche ( AssetsUtility.LoadBitmapFromAssets ("EscapeGameLink"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			noteView.affiche ( AssetsUtility.LoadBitmapFromAssets (App.csInstanceUnique_a.cAjouteLangueA_s ("EarlyAdopter")),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
 			settingsView.IsVisible = false;
 			
-			webView0.affiche ( AssetImages.LoadBitmapFromAssets ("EarlyAdopter"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView1.affiche ( AssetImages.LoadBitmapFromAssets ("MediaEntityComics"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView2.affiche ( AssetImages.LoadBitmapFromAssets ("MediaEntityFacebook"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView3.affiche ( AssetImages.LoadBitmapFromAssets ("MediaEntityGooglePlus"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView4.affiche ( AssetImages.LoadBitmapFromAssets ("MediaEntityInstagram"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView5.affiche ( AssetImages.LoadBitmapFromAssets ("MediaEntityTumblr"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView6.affiche ( AssetImages.LoadBitmapFromAssets ("MediaEntityTwitch"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView7.affiche ( AssetImages.LoadBitmapFromAssets ("MediaEntityTwitter"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView8.affiche ( AssetImages.LoadBitmapFromAssets ("MediaEntityYouTube"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView9.affiche ( AssetImages.LoadBitmapFromAssets ("Cinobite"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView10.affiche ( AssetImages.LoadBitmapFromAssets ("CinobiteFilm"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView11.affiche ( AssetImages.LoadBitmapFromAssets ("MonstrueuxSiteRigolo"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView12.affiche ( AssetImages.LoadBitmapFromAssets ("MonstrueuxManager"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView13.affiche ( AssetImages.LoadBitmapFromAssets ("PermierLikeSite"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView14.affiche ( AssetImages.LoadBitmapFromAssets ("VideoChezClim"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
-			webView15.affiche ( AssetImages.LoadBitmapFromAssets ("TourPropriete"),net.obrenor.Gui.PictureView.ScaleMode.rightTopScale);
+			webView0.affiche ( AssetsUtility.LoadBitmapFromAssets ("EarlyAdopter"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView1.affiche ( AssetsUtility.LoadBitmapFromAssets ("MediaEntityComics"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView2.affiche ( AssetsUtility.LoadBitmapFromAssets ("MediaEntityFacebook"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView3.affiche ( AssetsUtility.LoadBitmapFromAssets ("MediaEntityGooglePlus"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView4.affiche ( AssetsUtility.LoadBitmapFromAssets ("MediaEntityInstagram"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView5.affiche ( AssetsUtility.LoadBitmapFromAssets ("MediaEntityTumblr"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView6.affiche ( AssetsUtility.LoadBitmapFromAssets ("MediaEntityTwitch"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView7.affiche ( AssetsUtility.LoadBitmapFromAssets ("MediaEntityTwitter"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView8.affiche ( AssetsUtility.LoadBitmapFromAssets ("MediaEntityYouTube"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView9.affiche ( AssetsUtility.LoadBitmapFromAssets ("Cinobite"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView10.affiche ( AssetsUtility.LoadBitmapFromAssets ("CinobiteFilm"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView11.affiche ( AssetsUtility.LoadBitmapFromAssets ("MonstrueuxSiteRigolo"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView12.affiche ( AssetsUtility.LoadBitmapFromAssets ("MonstrueuxManager"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView13.affiche ( AssetsUtility.LoadBitmapFromAssets ("PermierLikeSite"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView14.affiche ( AssetsUtility.LoadBitmapFromAssets ("VideoChezClim"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			webView15.affiche ( AssetsUtility.LoadBitmapFromAssets ("TourPropriete"),net.obrenor.Gui.PictureView.AutoDisposeMode.DOT_NET_IMAGE);
 			linkView.IsVisible = (App.csInstanceUnique_a.cLangue_s == "fr");
 			if ( cScrollVersEpisode_b) {
-				await ContextRunner.RunAsync (System.Threading.SynchronizationContext.Current, ScrollToCurrentCaseAsync);
+				await SynchronizationContextExtensions.RunAsync (System.Threading.SynchronizationContext.Current, ScrollToCurrentCaseAsync);
 			}
 		}
 
 		async  Task ScrollToCurrentCaseAsync () {
-			int ii = App.csInstanceUnique_a.lectureData.CurrentProgress ().CaseNumber ();
+			int ii = App.csInstanceUnique_a.lectureData.GetCurrent ().GetSequenceNumber ();
 			switch( ii) {
 				case 1: await scrollView.ScrollToAsync (webView0,ScrollToPosition.MakeVisible,false); break;
 				case 2: await scrollView.ScrollToAsync (webView1,ScrollToPosition.MakeVisible,false); break;
@@ -134,21 +134,21 @@ namespace net.obrenor.MediaEntity {
 		}
 		
 		public  Task  onKillPendingAsync () {
-			return TaskCache.CompletedTrue;
+			return TaskExtensions.CompletedTrue;
 		}
 		
 		public Task  onKillAbortedAsync () {
 			
 			linkView.IsVisible = ( App.csInstanceUnique_a.cLangue_s == "fr");
-			return TaskCache.CompletedTrue;
+			return TaskExtensions.CompletedTrue;
 		}
 		
 		void OpenNotePage () {
-			PageNavigator.Get ().Push ( this, new NotePageImage ( false ) );
+			PageNavigator.Current().aller( this, new NotePageImage ( false ) );
 		}
 
 		void OpenSettings () {
-			PageNavigator.Get ().Push ( this, new PageSettings () );
+			PageNavigator.Current().aller( this, new PageSettings () );
 		}
 	}
 

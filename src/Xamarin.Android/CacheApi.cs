@@ -1,0 +1,4 @@
+public abstract class CacheApi
+{
+    public enum ReadMode { Default = 0, Refresh, Prefetch, Cached }
+}

@@ -1,0 +1,7 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+public interface IAsyncWork
+{
+    Task WaitAsync(CancellationToken cancellationToken);
+}
