@@ -13,6 +13,7 @@ public sealed class Emulator : IDisposable
     public Emulator(string dataFolder, bool offline = false, string locale = null, bool tablet = false)
     {
         Store.Reachable = !offline;
+        lock (Store.bought) Store.bought.Clear();
         Server = offline ? null : new ContentServer();
         WebRequest.DefaultWebProxy = new WebProxy(offline ? ClosedPort() : Server.Address);
         Phone = new Phone(dataFolder, locale, tablet);

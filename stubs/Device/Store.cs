@@ -12,7 +12,7 @@ using Xamarin.Forms;
 
 public sealed class Store : IDataSession
 {
-    private static readonly HashSet<string> bought = new HashSet<string>();
+    internal static readonly HashSet<string> bought = new HashSet<string>();
     public static bool Reachable = true;
     public static readonly List<string> Calls = new List<string>();
     private bool open;
