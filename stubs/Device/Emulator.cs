@@ -14,6 +14,7 @@ public sealed class Emulator : IDisposable
     {
         Store.Reachable = !offline;
         lock (Store.bought) Store.bought.Clear();
+        lock (Store.Calls) Store.Calls.Clear();
         Server = offline ? null : new ContentServer();
         WebRequest.DefaultWebProxy = new WebProxy(offline ? ClosedPort() : Server.Address);
         Phone = new Phone(dataFolder, locale, tablet);
