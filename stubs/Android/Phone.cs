@@ -69,10 +69,18 @@ namespace Android.Device
         internal Java.IO.File Folder(string name) =>
             new Java.IO.File(Directory.CreateDirectory(System.IO.Path.Combine(dataFolder, name)).FullName);
 
-        internal void Post(Action work) => queue.Add(() =>
+        // Work posted once the device is off is dropped.
+        internal void Post(Action work)
         {
-            try { work(); } catch (Exception e) { Report("error: " + e); }
-        });
+            try
+            {
+                queue.Add(() =>
+                {
+                    try { work(); } catch (Exception e) { Report("error: " + e); }
+                });
+            }
+            catch (InvalidOperationException) { }
+        }
 
         public T Invoke<T>(Func<T> f)
         {
