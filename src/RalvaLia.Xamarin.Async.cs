@@ -64,7 +64,7 @@ public static class TaskExtensions
         var completionTask = new CancellationHandler();
         completionTask.completion = new TaskCompletionSource<bool>();
         var registration = cancellationToken.Register(completionTask.Cancel, false);
-        var resultTask = Task.WhenAny(originTask, completionTask.completion.Task);
+        var resultTask = Task.WhenAny(originTask, completionTask.completion.Task).Unwrap();
         resultTask.ContinueWith(_ => registration.Dispose(), TaskContinuationOptions.ExecuteSynchronously);
         return resultTask;
     }

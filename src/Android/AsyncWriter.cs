@@ -173,6 +173,7 @@ public abstract partial class AsyncWriter
                 if (_completedSynchronously)
                 {
                     SetCompleted(value: true);
+                    callback?.Invoke(this);
                 }
                 else
                 {

@@ -48,7 +48,7 @@ public sealed class Store : IDataSession
     public Task<IEnumerable<RequestState>> QueryAsync(QueryContext context, string[] fields)
     {
         Called("details " + string.Join(",", fields));
-        Dictionary<string, string> prices = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "catalogue.txt"))
+        Dictionary<string, string> prices = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "catalogue.txt")).Where(line => !line.StartsWith("#"))
             .Select(line => line.Split('\t')).ToDictionary(item => item[0], item => item[1]);
         var details = new List<RequestState>();
         foreach (string id in fields.Where(prices.ContainsKey))

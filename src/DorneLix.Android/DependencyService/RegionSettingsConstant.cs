@@ -2,8 +2,8 @@ using System;
 
 namespace DorneLix.Sony.Constants
 {
-    // Fields of a panel-list line ("<language><version>-<14 characters><episode, 2 digits>...<.kind>[.<sub-kind>]")
-    // that CacheKey.ParseKey reads.
+    // Fields of a panel-list line that CacheKey.ParseKey reads: "<language><version>-<14 characters><episode, 2 digits>...<.kind>",
+    // the kind Hong_Kong-Generic_Jpn followed by ".<sub-kind>".
     public static class RegionSettingsConstant
     {
         public static class EAST_ASIA
