@@ -35,7 +35,6 @@ namespace Xamarin.Forms.Platform.Android
             app = application;
             XApplication.Current = application;
             application.DescendantAdded += (s, e) => Platform.Attach(e.Element, this);
-            Platform.AttachTree(application.MainPage, this);
         }
 
         protected internal override void OnStart()
@@ -71,13 +70,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public static IVisualElementRenderer GetRenderer(VisualElement element) =>
             element != null && renderers.TryGetValue(element, out var r) ? r : null;
-
-        internal static void AttachTree(Element element, AContext context)
-        {
-            if (element == null) return;
-            Attach(element, context);
-            foreach (var child in element.LogicalChildren) AttachTree(child, context);
-        }
 
         internal static void Attach(Element element, AContext context)
         {

@@ -29,8 +29,6 @@ public sealed class ContentServer : IDisposable
 
     public Uri Address => new Uri("http://" + listener.LocalEndpoint);
 
-    public int Requests;
-
     private async Task AcceptAsync()
     {
         while (true)
@@ -53,7 +51,6 @@ public sealed class ContentServer : IDisposable
             while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) { }
             if (request.Length < 2)
                 return;
-            Interlocked.Increment(ref Requests);
             string key = Uri.UnescapeDataString(new Uri(new Uri("http://server/"), request[1]).AbsolutePath.TrimStart('/'));
             byte[] body = panels.TryGetValue(key, out int number) ? await EncryptAsync(Placeholder(100 + number, 60)) : new byte[0];
             string head = (body.Length > 0 ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") + "\r\nContent-Type: application/octet-stream\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";

@@ -95,10 +95,7 @@ namespace Xamarin.Forms
 
     public class Easing
     {
-        readonly Func<double, double> function;
-        public Easing(Func<double, double> easingFunc) { function = easingFunc; }
-        public double Ease(double v) => function(v);
-        public static readonly Easing Linear = new Easing(x => x);
+        public static readonly Easing Linear = new Easing();
     }
 
     public static class ViewExtensions

@@ -53,8 +53,6 @@ namespace Xamarin.Forms
     {
         readonly Dictionary<BindableProperty, object> values = new Dictionary<BindableProperty, object>();
         readonly Dictionary<BindableProperty, BindingLink> bindings = new Dictionary<BindableProperty, BindingLink>();
-        object bindingContext;
-        internal bool HasOwnContext;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -81,27 +79,6 @@ namespace Xamarin.Forms
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property.PropertyName));
         }
 
-        public object BindingContext
-        {
-            get => HasOwnContext ? bindingContext : InheritedContext;
-            set
-            {
-                bindingContext = value;
-                HasOwnContext = true;
-                ContextChanged();
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(BindingContext)));
-            }
-        }
-
-        internal virtual object InheritedContext => null;
-
-        internal virtual void ContextChanged()
-        {
-            List<BindingLink> links;
-            lock (bindings) links = new List<BindingLink>(bindings.Values);
-            foreach (var l in links) if (l.Binding.Source == null) l.Apply();
-        }
-
         public void SetBinding(BindableProperty targetProperty, Binding binding)
         {
             var link = new BindingLink(this, targetProperty, binding);
@@ -116,9 +93,9 @@ namespace Xamarin.Forms
 
     public sealed class Binding
     {
-        public Binding(string path) { Path = path; }
-        public string Path { get; set; }
-        public object Source { get; set; }
+        public Binding(string path, object source) { Path = path; Source = source; }
+        public string Path { get; }
+        public object Source { get; }
     }
 
     sealed class BindingLink
@@ -136,14 +113,12 @@ namespace Xamarin.Forms
         public void Apply()
         {
             Detach();
-            var source = Binding.Source ?? target.BindingContext;
-            if (source == null) return;
-            if (source is INotifyPropertyChanged n && !string.IsNullOrEmpty(Binding.Path) && Binding.Path != ".")
+            if (Binding.Source is INotifyPropertyChanged n)
             {
                 watched = n;
                 n.PropertyChanged += OnSourceChanged;
             }
-            Push(source);
+            Push();
         }
 
         public void Detach()
@@ -154,22 +129,14 @@ namespace Xamarin.Forms
 
         void OnSourceChanged(object sender, PropertyChangedEventArgs e)
         {
-            var first = Binding.Path.Split('.')[0];
-            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == first) Push(sender);
+            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == Binding.Path) Push();
         }
 
-        void Push(object source)
+        void Push()
         {
-            object value = source;
-            if (!string.IsNullOrEmpty(Binding.Path) && Binding.Path != ".")
-                foreach (var part in Binding.Path.Split('.'))
-                {
-                    if (value == null) break;
-                    var pi = Reflect.Property(value.GetType(), part)
-                        ?? throw new InvalidOperationException($"Binding: no property {part} on {value.GetType().Name}");
-                    value = pi.GetValue(value);
-                }
-            target.SetValue(property, Reflect.Fit(value, property.ReturnType, property.DefaultValue));
+            var pi = Reflect.Property(Binding.Source.GetType(), Binding.Path)
+                ?? throw new InvalidOperationException($"Binding: no property {Binding.Path} on {Binding.Source.GetType().Name}");
+            target.SetValue(property, Reflect.Fit(pi.GetValue(Binding.Source), property.ReturnType, property.DefaultValue));
         }
     }
 

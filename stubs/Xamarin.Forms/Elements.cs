@@ -29,7 +29,6 @@ namespace Xamarin.Forms
             {
                 if (parent == value) return;
                 parent = value;
-                if (!HasOwnContext) ContextChanged();
                 if (value == null) return;
                 var added = new List<Element>();
                 Collect(this, added);
@@ -42,14 +41,6 @@ namespace Xamarin.Forms
         {
             into.Add(e);
             foreach (var c in e.LogicalChildren) Collect(c, into);
-        }
-
-        internal override object InheritedContext => parent?.BindingContext;
-
-        internal override void ContextChanged()
-        {
-            base.ContextChanged();
-            foreach (var c in LogicalChildren) if (!c.HasOwnContext) c.ContextChanged();
         }
 
         internal static BindableProperty MakeContentProperty(Type owner) => BindableProperty.Create("Content", typeof(View), owner, null,
@@ -109,7 +100,6 @@ namespace Xamarin.Forms
         public event EventHandler Tapped;
         public ICommand Command { get; set; }
         public object CommandParameter { get; set; }
-        public int NumberOfTapsRequired { get; set; } = 1;
 
         public void SendTapped(View sender)
         {
@@ -183,8 +173,6 @@ namespace Xamarin.Forms
     public class ActivityIndicator : View
     {
         public static readonly BindableProperty IsRunningProperty = BindableProperty.Create(nameof(IsRunning), typeof(bool), typeof(ActivityIndicator), false);
-        public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(ActivityIndicator), Color.Default);
         public bool IsRunning { get => (bool)GetValue(IsRunningProperty); set => SetValue(IsRunningProperty, value); }
-        public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
     }
 }

@@ -95,34 +95,24 @@ namespace Xamarin.Forms.Xaml
                 if (pi != null && !pi.CanWrite) pi = null;
                 if (bp == null && pi == null) throw Error(a, $"no property {name} on {target.GetType().Name}");
             }
-            if (text.StartsWith("{}")) text = text.Substring(2);
-            else if (text.StartsWith("{"))
+            if (text.StartsWith("{"))
             {
+                // {Binding Path, Source={x:Reference name}}, applied once the whole tree is built.
                 var (kind, args) = Markup(text, a);
-                if (kind == "Binding")
+                if (kind != "Binding" || bp == null || !(target is BindableObject bo)) throw Error(a, $"unsupported markup on {name}");
+                var (reference, refArgs) = Markup(Arg(args, "Source", false) ?? throw Error(a, "a Binding needs Source={x:Reference name}"), a);
+                string sourceName = Arg(refArgs, "Name") ?? "";
+                if (reference != "x:Reference") throw Error(a, $"unsupported markup {reference}");
+                deferred.Add(() =>
                 {
-                    if (bp == null || !(target is BindableObject bo)) throw Error(a, $"{name} is not a bindable property");
-                    deferred.Add(() => bo.SetBinding(bp, new Binding(Arg(args, "Path")) { Source = Value(Arg(args, "Source", false), a) }));
-                }
-                else deferred.Add(() => Set(target, bp, pi, Value(text, a)));
+                    if (!names.TryGetValue(sourceName, out var source)) throw Error(a, $"no element named {sourceName}");
+                    bo.SetBinding(bp, new Binding(Arg(args, "Path"), source));
+                });
                 return;
             }
-            Set(target, bp, pi, Convert(text, pi?.PropertyType ?? bp.ReturnType, a));
-        }
-
-        static void Set(object target, BindableProperty bp, PropertyInfo pi, object value)
-        {
+            var value = Convert(text, pi?.PropertyType ?? bp.ReturnType, a);
             if (pi != null) pi.SetValue(target, value);
             else ((BindableObject)target).SetValue(bp, value);
-        }
-
-        object Value(string text, XObject at)
-        {
-            if (text == null || !text.StartsWith("{")) return text;
-            var (kind, args) = Markup(text, at);
-            if (kind != "x:Reference" && kind != "Reference") throw Error(at, $"unsupported markup {kind}");
-            var name = Arg(args, "Name");
-            return names.TryGetValue(name ?? "", out var found) ? found : throw Error(at, $"no element named {name}");
         }
 
         static string Arg(List<KeyValuePair<string, string>> args, string key, bool positional = true)
@@ -168,9 +158,6 @@ namespace Xamarin.Forms.Xaml
             if (type != null) return type;
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
                 if ((type = asm.GetType(full)) != null) return type;
-            foreach (var p in parts)
-                if (p.Trim().StartsWith("assembly="))
-                    try { return Assembly.Load(p.Trim().Substring("assembly=".Length)).GetType(full); } catch (Exception) { }
             return null;
         }
 
