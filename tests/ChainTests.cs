@@ -158,5 +158,12 @@ public class ChainTests
         Assert.NotSame(second, third);
         first.Dispose();
         Assert.Same(first, pool.Acquire());
+
+        var shared = new SharedResource<ArraySegment<byte>>();
+        Parallel.For(0, 4, t => { for (int i = 0; i < 100000; i++) shared.AddReference(); });
+        Parallel.For(0, 4, t => { for (int i = 0; i < 100000; i++) shared.Dispose(); });
+        Assert.False(shared.IsUnreferenced());
+        shared.Dispose();
+        Assert.True(shared.IsUnreferenced());
     }
 }

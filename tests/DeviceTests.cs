@@ -22,6 +22,7 @@ public class DeviceTests
             Assert.True(all.Wait(5000));
             Assert.False(all.Result);
             Assert.Equal(2, emulator.Phone.Log.Count(line => line.StartsWith("permission-request: ")));
+            emulator.Phone.Invoke(() => activity.OnRequestPermissionsResult(99, new string[0], new Android.Content.PM.Permission[0]));
 
             emulator.Phone.Invoke(() => activity.OpenAppSettings());
             Assert.Contains("intent: android.settings.APPLICATION_DETAILS_SETTINGS package:net.obrenor.dornelix", emulator.Phone.Log);

@@ -19,6 +19,9 @@ public class HelperTests
         Assert.Equal(Path.Combine(dir, "fr3-Note.png"), Path.Combine(dir, "Note.png").AddFileNamePrefix("fr3-"));
         Assert.Equal("gz", "a.tar.gz".GetExtension());
         Assert.Equal("a.tar.bin", "a.tar.gz".ChangeExtension("bin"));
+        string versioned = Path.Combine("cache.v2", "Note");
+        Assert.Equal(versioned + "-tel", versioned.AddFileNameSuffix("-tel"));
+        Assert.Equal(versioned + ".bin", versioned.ChangeExtension("bin"));
     }
 
     [Fact]
@@ -107,6 +110,7 @@ public class HelperTests
         Assert.True(list.Remove(c));
         Assert.True(!list.Contains(c) && list.IndexOf(c) == -1 && !list.Remove(c));
         Assert.True(list.Remove(d));
+        Assert.True(!list.Contains(d) && list.IndexOf(d) == -1 && !list.Remove(d));
         Assert.Equal(new[] { e }, list);
         Assert.Equal(0, e.Index);
         Assert.ThrowsAny<Exception>(() => list.Add(e));

@@ -75,6 +75,12 @@ public class HelperTests2
         Assert.True(done.Wait(5000) && read.AsyncWaitHandle.WaitOne(5000));
         Assert.Equal(4, input.EndRead(read));
         Assert.Equal("late", Text(buffer));
+        input.Dispose();
+
+        var cancelled = new Reader(Bytes("late")) { Delay = 30, Cancel = true }.AsStream();
+        read = cancelled.BeginRead(buffer, 0, 4, r => done.Release(), null);
+        Assert.True(done.Wait(5000) && read.IsCompleted && read.AsyncWaitHandle.WaitOne(5000));
+        Assert.ThrowsAny<OperationCanceledException>(() => cancelled.EndRead(read));
 
         var writer = new Writer();
         Stream output = writer.CreateStream();
@@ -93,6 +99,12 @@ public class HelperTests2
         Assert.True(write.CompletedSynchronously && done.Wait(0));
         output.EndWrite(write);
         Assert.Equal("abcde", Text(writer.Target.ToArray()));
+        writer.Delay = 30;
+        writer.Cancel = true;
+        write = output.BeginWrite(Bytes("f"), 0, 1, r => done.Release(), null);
+        Assert.True(done.Wait(5000) && write.IsCompleted && write.AsyncWaitHandle.WaitOne(5000));
+        Assert.ThrowsAny<OperationCanceledException>(() => output.EndWrite(write));
+        output.Dispose();
     }
 
     [Fact]
@@ -137,20 +149,27 @@ public class HelperTests2
             emulator.Phone.See("PageAcceuil");
             emulator.Phone.See("hourglass: off");
             int runs = 0;
-            var work = new TaskCompletionSource<bool>();
-            Label action = new Label(), later = new Label();
+            TaskCompletionSource<bool> work = new TaskCompletionSource<bool>(), other = new TaskCompletionSource<bool>();
+            Label action = new Label(), later = new Label(), second = new Label();
+            var picture = new PictureView { cOnTapped_a = () => runs++ };
             emulator.Phone.Invoke(() =>
             {
                 action.SetcOnTap((Action)(() => runs++));
                 later.SetcOnTap((Func<Task>)(() => work.Task));
+                second.SetcOnTap((Func<Task>)(() => other.Task));
                 Assert.Throws<Exception>(() => action.SetcOnTap((Action)(() => { })));
-                foreach (Label view in new[] { action, later })
+                new PictureViewRenderer().SetElement(picture);
+                new PictureViewRenderer().SetElement(picture);
+                foreach (View view in new View[] { action, later, second, picture })
                     foreach (TapGestureRecognizer tap in view.GestureRecognizers) tap.SendTapped(view);
             });
-            Assert.Equal(1, runs);
+            Assert.Equal(2, runs);
             Assert.Single(action.GestureRecognizers);
             emulator.Phone.See("hourglass: on");
             work.SetResult(true);
+            Thread.Sleep(300);
+            emulator.Phone.See("hourglass: on");
+            other.SetResult(true);
             emulator.Phone.See("hourglass: off");
         }
     }
@@ -173,10 +192,12 @@ public class HelperTests2
     {
         readonly MemoryStream source;
         public int Delay;
+        public bool Cancel;
         public Reader(byte[] data) { source = new MemoryStream(data); }
         public override async Task<int> ReadAsync3(ArraySegment<byte> buffer, CancellationToken token)
         {
             await Task.Delay(Delay);
+            if (Cancel) throw new OperationCanceledException();
             return source.Read(buffer.Array, buffer.Offset, buffer.Count);
         }
     }
@@ -185,9 +206,11 @@ public class HelperTests2
     {
         public readonly MemoryStream Target = new MemoryStream();
         public int Writes, Flushes, Delay;
+        public bool Cancel;
         protected override async Task WriteSegmentAsync(ArraySegment<byte> segment, CancellationToken token)
         {
             await Task.Delay(Delay);
+            if (Cancel) throw new OperationCanceledException();
             Writes++;
             Target.Write(segment.Array, segment.Offset, segment.Count);
         }

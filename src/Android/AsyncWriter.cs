@@ -124,7 +124,7 @@ public abstract partial class AsyncWriter
 
         protected override void Dispose(bool disposing)
         {
-            throw new Exception();
+            base.Dispose(disposing);
         }
 
         public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
@@ -186,6 +186,9 @@ public abstract partial class AsyncWriter
                         catch (IOException ex)
                         {
                             _exception = ex;
+                        }
+                        catch (Exception)
+                        {
                         }
                         SetCompleted(value: true);
                         callback?.Invoke(this);

@@ -93,7 +93,7 @@ public abstract class AsyncReader
 
 		protected override void Dispose(bool disposing)
 		{
-			throw new Exception();
+			base.Dispose(disposing);
 		}
 
 		public override long Length => throw new NotSupportedException();
@@ -154,6 +154,9 @@ public abstract class AsyncReader
 					catch (IOException ex)
 					{
 						_exception = ex;
+					}
+					catch (Exception)
+					{
 					}
 
 					HasCompleted(true);

@@ -37,7 +37,7 @@ namespace net.obrenor.Rin {
                     break; 
                 case PageNavigator.IndicatorMode.GREYED_WITHOUT_BACKGROUND: 
                     hourglassOverlay.IsVisible = true; hourglassIndicator.IsRunning = false;
-                    savedBackground = cSablierFond_c; cSablierFond_c = Color.FromRgba(0, 0, 0, 0.57);
+                    if( !this.savedBackground.HasValue ) savedBackground = cSablierFond_c; cSablierFond_c = Color.FromRgba(0, 0, 0, 0.57);
                     break;
             }
         } }

@@ -10,6 +10,7 @@ public sealed class PageNavigator
     private static PageNavigator current;
     private readonly IMessagesPage page;
     private View shown;
+    private int running;
 
     public PageNavigator(IMessagesPage page)
     {
@@ -46,6 +47,7 @@ public sealed class PageNavigator
 
     public async void Execute(View view, Func<Task> action)
     {
+        running++;
         page.apparence_u8 = IndicatorMode.VISIBLE;
         try
         {
@@ -53,7 +55,8 @@ public sealed class PageNavigator
         }
         finally
         {
-            page.apparence_u8 = IndicatorMode.GREYED;
+            if (--running == 0)
+                page.apparence_u8 = IndicatorMode.GREYED;
         }
     }
 

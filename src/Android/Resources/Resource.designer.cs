@@ -932,6 +932,8 @@ public sealed class PictureViewRenderer : Xamarin.Forms.Platform.Android.ViewRen
 			e.NewElement.cControleNatif = nativeView;
 
 			var gestures = e.NewElement.GestureRecognizers;
+			if (gestures.Count > 0)
+				gestures.Clear ();
 			gestures.Add (new Xamarin.Forms.TapGestureRecognizer {
 				Command = new TapCommand{view=e.NewElement}
 			});

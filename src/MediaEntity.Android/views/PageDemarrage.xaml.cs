@@ -43,15 +43,21 @@ namespace net.obrenor.MediaEntity
 
     async Task StartAsync()
     {
-      await Task.WhenAll(
-        Task.Delay(1930),
-        new Func<Task>(async () =>
-        {
-          await App.csInstanceUnique_a.lectureData.LoadRecordsAsync();
-          await App.csInstanceUnique_a.initRepriseLectureAsync();
-          await App.csInstanceUnique_a.lectureData.PrefetchCurrentAsync();
-        })());
-      PageNavigator.Current().aller(this, new PageAcceuil());
+      try
+      {
+        await Task.WhenAll(
+          Task.Delay(1930),
+          new Func<Task>(async () =>
+          {
+            await App.csInstanceUnique_a.lectureData.LoadRecordsAsync();
+            await App.csInstanceUnique_a.initRepriseLectureAsync();
+            await App.csInstanceUnique_a.lectureData.PrefetchCurrentAsync();
+          })());
+      }
+      finally
+      {
+        PageNavigator.Current().aller(this, new PageAcceuil());
+      }
     }
 
     void InitializeComponent()

@@ -174,7 +174,7 @@ public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsS
         return await request.completion.Task;
     }
     public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) {
-        var request = pendingRequests[requestCode];
+        if (!pendingRequests.TryGetValue(requestCode, out var request)) return;
         switch (request.Work) {
             case PermissionRequest.PermissionRequestState.CheckPermission:
                 var hasNotPermission = false;

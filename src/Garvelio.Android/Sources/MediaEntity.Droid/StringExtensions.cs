@@ -279,7 +279,7 @@ public static class StringExtensions
                 }
                 catch (PathTooLongException exception)
                 {
-                    throw new Exception(string.Empty, exception);
+                    throw new IOException(string.Empty, exception);
                 }
             }), 9300);
     }
@@ -313,7 +313,7 @@ public static class StringExtensions
     {
         var index = path.LastIndexOf('.');
 
-        return index >= 0 ?
+        return index > path.LastIndexOf(Path.DirectorySeparatorChar) ?
             path.Substring(index + 1) :
             string.Empty;
     }
@@ -322,7 +322,7 @@ public static class StringExtensions
     {
         int index = path.LastIndexOf('.');
 
-        return index >= 0 ?
+        return index > path.LastIndexOf(Path.DirectorySeparatorChar) ?
             path.Substring(0, index) : path;
     }
 

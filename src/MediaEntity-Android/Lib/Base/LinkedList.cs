@@ -33,7 +33,7 @@ public sealed class IndexedList<T> : IList<T>, IItemCollection where T : IMutabl
     public int IndexOf(T item)
     {
         var i = item.ReadValue();
-        return i >= items.Count ? -1 : i;
+        return i >= items.Count || !EqualityComparer<T>.Default.Equals(items[i], item) ? -1 : i;
     }
 
     /// <param name="index"></param>
@@ -113,7 +113,7 @@ public sealed class IndexedList<T> : IList<T>, IItemCollection where T : IMutabl
     public bool Contains(T item)
     {
         var i = item.ReadValue();
-        return i < items.Count;
+        return i < items.Count && EqualityComparer<T>.Default.Equals(items[i], item);
     }
 
     /// <inheritdoc />
@@ -132,7 +132,7 @@ public sealed class IndexedList<T> : IList<T>, IItemCollection where T : IMutabl
     public bool Remove(T item)
     {
         var i = item.ReadValue();
-        if (i >= items.Count)
+        if (i >= items.Count || !EqualityComparer<T>.Default.Equals(items[i], item))
         {
             VerifyIndices();
             return false;

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 // ReSharper disable CheckNamespace
 
@@ -11,7 +12,7 @@ public sealed class SharedResource<T> : IDisposable {
 	public T Resource;
 
 	public void AddReference(uint count) {
-		_referenceCount = _referenceCount + count;
+		Interlocked.Add(ref _referenceCount, count);
 	}
 
 	public void AddReference() {
@@ -23,8 +24,7 @@ public sealed class SharedResource<T> : IDisposable {
 	}
 
 	public void Dispose() {
-		uint remaining = _referenceCount - 1u;
-		_referenceCount = remaining;
+		uint remaining = Interlocked.Decrement(ref _referenceCount);
 		if (remaining != 0u) {
 			return;
 		}
