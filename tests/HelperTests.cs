@@ -111,6 +111,8 @@ public class HelperTests
         Assert.True(!list.Contains(c) && list.IndexOf(c) == -1 && !list.Remove(c));
         Assert.True(list.Remove(d));
         Assert.True(!list.Contains(d) && list.IndexOf(d) == -1 && !list.Remove(d));
+        var unlisted = new Item { Index = -1 };
+        Assert.True(!list.Contains(unlisted) && list.IndexOf(unlisted) == -1 && !list.Remove(unlisted));
         Assert.Equal(new[] { e }, list);
         Assert.Equal(0, e.Index);
         Assert.ThrowsAny<Exception>(() => list.Add(e));

@@ -167,7 +167,7 @@ public class HelperTests2
             Assert.Single(action.GestureRecognizers);
             emulator.Phone.See("hourglass: on");
             work.SetResult(true);
-            Thread.Sleep(300);
+            emulator.Phone.Invoke(() => { }); // after the first action's end
             emulator.Phone.See("hourglass: on");
             other.SetResult(true);
             emulator.Phone.See("hourglass: off");

@@ -33,7 +33,7 @@ public sealed class IndexedList<T> : IList<T>, IItemCollection where T : IMutabl
     public int IndexOf(T item)
     {
         var i = item.ReadValue();
-        return i >= items.Count || !EqualityComparer<T>.Default.Equals(items[i], item) ? -1 : i;
+        return i < 0 || i >= items.Count || !EqualityComparer<T>.Default.Equals(items[i], item) ? -1 : i;
     }
 
     /// <param name="index"></param>
@@ -112,8 +112,7 @@ public sealed class IndexedList<T> : IList<T>, IItemCollection where T : IMutabl
     /// <inheritdoc />
     public bool Contains(T item)
     {
-        var i = item.ReadValue();
-        return i < items.Count && EqualityComparer<T>.Default.Equals(items[i], item);
+        return IndexOf(item) >= 0;
     }
 
     /// <inheritdoc />
@@ -131,8 +130,8 @@ public sealed class IndexedList<T> : IList<T>, IItemCollection where T : IMutabl
     /// <inheritdoc />
     public bool Remove(T item)
     {
-        var i = item.ReadValue();
-        if (i >= items.Count || !EqualityComparer<T>.Default.Equals(items[i], item))
+        var i = IndexOf(item);
+        if (i < 0)
         {
             VerifyIndices();
             return false;
