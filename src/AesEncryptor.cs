@@ -55,7 +55,7 @@ public sealed class AesEncryptor
 		{
 			segment = await source.ReadSegmentAsync(_buffer, cancellationToken).ConfigureAwait(false);
 			XorInPlace(segment);
-			await target.WriteAsync5(segment, cancellationToken).ConfigureAwait(false);
+			await target.WriteAsync(segment, cancellationToken).ConfigureAwait(false);
 		}
 		while (segment.Count >= _buffSize);
 	}

@@ -9,13 +9,13 @@ public abstract class AsyncReader
 
 	private readonly byte[] _buffer = new byte[1];
 
-	public abstract Task<int> ReadAsync3(ArraySegment<byte> buffer, CancellationToken cancellationToken);
+	public abstract Task<int> ReadAsync(ArraySegment<byte> buffer, CancellationToken cancellationToken);
 
 	public async Task<ArraySegment<byte>> ReadSegmentAsync(ArraySegment<byte> buffer, CancellationToken cancellationToken)
 	{
 		var array = buffer.Array;
 		var offset = buffer.Offset;
-		var count = await ReadAsync3(buffer, cancellationToken);
+		var count = await ReadAsync(buffer, cancellationToken);
 
 		return new ArraySegment<byte>(array, offset, count);
 	}
@@ -25,9 +25,9 @@ public abstract class AsyncReader
 		return ReadSegmentAsync(new ArraySegment<byte>(buffer, 0, buffer.Length), cancellationToken);
 	}
 
-	public Task<int> ReadAsync2(byte[] buffer, int offset, int count, CancellationToken token)
+	public Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken token)
 	{
-		return ReadAsync3(new ArraySegment<byte>(buffer, offset, count), token);
+		return ReadAsync(new ArraySegment<byte>(buffer, offset, count), token);
 	}
 
 	public Task<ArraySegment<byte>> ReadSegmentAsync(int size, CancellationToken cancellationToken)
@@ -50,7 +50,7 @@ public abstract class AsyncReader
 
 	public async Task ReadExactAsync(byte[] buffer, CancellationToken cancellationToken)
 	{
-		if (await ReadAsync3(new ArraySegment<byte>(buffer), cancellationToken) < buffer.Length)
+		if (await ReadAsync(new ArraySegment<byte>(buffer), cancellationToken) < buffer.Length)
 			throw new IOException();
 	}
 
@@ -73,7 +73,7 @@ public abstract class AsyncReader
 		do
 		{
 			segment = await ReadSegmentAsync(buffer, cancellationToken);
-			await writer.WriteAsync5(segment, cancellationToken);
+			await writer.WriteAsync(segment, cancellationToken);
 		}
 		while (segment.Count >= CopyBufferSize);
 	}
@@ -102,18 +102,18 @@ public abstract class AsyncReader
 
 		public override int Read(byte[] buffer, int offset, int count)
 		{
-			return _innerstream.ReadAsync2(buffer, offset, count, default).GetAwaiter().GetResult();
+			return _innerstream.ReadAsync(buffer, offset, count, default).GetAwaiter().GetResult();
 		}
 
 
 		public override Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
 		{
-			return _innerstream.ReadAsync2(buffer, offset, count, cancellationToken);
+			return _innerstream.ReadAsync(buffer, offset, count, cancellationToken);
 		}
 
 		public override IAsyncResult BeginRead(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
 		{
-			var inner = _innerstream.ReadAsync2(buffer, offset, count, default);
+			var inner = _innerstream.ReadAsync(buffer, offset, count, default);
 
 			return new AsyncReadResult(state, callback, inner);
 		}

@@ -17,7 +17,7 @@ public abstract partial class AsyncWriter
     {
     }
 
-    public Task WriteAsync5(ArraySegment<byte> segment, CancellationToken cancellationToken)
+    public Task WriteAsync(ArraySegment<byte> segment, CancellationToken cancellationToken)
     {
         if (segment.Count > 0)
         {
@@ -27,9 +27,9 @@ public abstract partial class AsyncWriter
         return TaskExtensions.CompletedTrue;
     }
 
-    public Task WriteAsync2(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
+    public Task WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
     {
-        return WriteAsync5(new ArraySegment<byte>(buffer, offset, count), cancellationToken);
+        return WriteAsync(new ArraySegment<byte>(buffer, offset, count), cancellationToken);
     }
 
     public Task FlushPendingAsync(CancellationToken cancellationToken)
@@ -42,15 +42,15 @@ public abstract partial class AsyncWriter
         return TaskExtensions.CompletedTrue;
     }
 
-    public Task WriteAsync3(byte[] buffer, CancellationToken cancellationToken)
+    public Task WriteAsync(byte[] buffer, CancellationToken cancellationToken)
     {
-        return WriteAsync2(buffer, 0, buffer.Length, cancellationToken);
+        return WriteAsync(buffer, 0, buffer.Length, cancellationToken);
     }
 
-    public Task WriteAsync4(byte value, CancellationToken cancellationToken)
+    public Task WriteAsync(byte value, CancellationToken cancellationToken)
     {
         _singleByteBuffer[0] = value;
-        return WriteAsync2(_singleByteBuffer, 0, 1, cancellationToken);
+        return WriteAsync(_singleByteBuffer, 0, 1, cancellationToken);
     }
 
     public virtual Stream CreateStream()
@@ -58,7 +58,7 @@ public abstract partial class AsyncWriter
         return new WriterStream(this);
     }
 
-    public virtual Task FlushAsync2(CancellationToken cancellationToken)
+    public virtual Task FlushAsync(CancellationToken cancellationToken)
     {
         return FlushPendingAsync(cancellationToken);
     }
@@ -114,7 +114,7 @@ public abstract partial class AsyncWriter
 
         public override Task WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
         {
-            return _writer.WriteAsync2(buffer, offset, count, cancellationToken);
+            return _writer.WriteAsync(buffer, offset, count, cancellationToken);
         }
 
         public override void Flush()
@@ -129,7 +129,7 @@ public abstract partial class AsyncWriter
 
         public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
         {
-            return new WriteAsyncResult(state, callback, _writer.WriteAsync2(buffer, offset, count, default(CancellationToken)));
+            return new WriteAsyncResult(state, callback, _writer.WriteAsync(buffer, offset, count, default(CancellationToken)));
         }
 
         public override void EndWrite(IAsyncResult asyncResult)
@@ -139,7 +139,7 @@ public abstract partial class AsyncWriter
 
         public override void Write(byte[] buffer, int offset, int count)
         {
-            TaskExtensions.Wait(_writer.WriteAsync2(buffer, offset, count, CancellationToken.None));
+            TaskExtensions.Wait(_writer.WriteAsync(buffer, offset, count, CancellationToken.None));
         }
 
         private sealed partial class WriteAsyncResult : IAsyncResult

@@ -16,12 +16,12 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         prefetchState = new SharedState(this, NoIndex, default(CacheApi.ReadMode), null);
     }
 
-    public override Task ProcessAsync2(SharedResource<T> response, int key)
+    public override Task ProcessAsync(SharedResource<T> response, int key)
     {
         throw new NotImplementedException("Media Appenders do not receive data. Use the DynamicStream source instead");
     }
 
-    public override async Task<SharedResource<T>> HandleAsync2(int index, CacheApi.ReadMode mode)
+    public override async Task<SharedResource<T>> HandleAsync(int index, CacheApi.ReadMode mode)
     {
         Task pending;
         int current = prefetchState.TryBegin(out pending);
@@ -33,7 +33,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
             {
                 try
                 {
-                    result = await sink.HandleAsync2(index, default(CacheApi.ReadMode));
+                    result = await sink.HandleAsync(index, default(CacheApi.ReadMode));
                 }
                 catch (IOException)
                 {
@@ -43,13 +43,13 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         if (result == null)
         {
             await WaitFor(TaskExtensions.ToAwaitable(pending).GetAwaiter());
-            result = await ResultOf(TaskExtensions.ToAwaitable(Inner.HandleAsync2(index, mode)).GetAwaiter());
+            result = await ResultOf(TaskExtensions.ToAwaitable(Inner.HandleAsync(index, mode)).GetAwaiter());
         }
         prefetchState = new SharedState(this, index + 1, mode, prefetchState);
         return result;
     }
 
-    private static async Task WaitFor(TaskExtensions.TaskAwaitable2.Awaiter awaiter)
+    private static async Task WaitFor(TaskExtensions.TaskAwaitable.Awaiter awaiter)
     {
         if (!awaiter.IsCompleted)
         {
@@ -109,7 +109,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
                             }
                             current = start;
                         }
-                        (await ResultOf(TaskExtensions.ToAwaitable(owner.Inner.HandleAsync2(start++, mode)).GetAwaiter())).Dispose();
+                        (await ResultOf(TaskExtensions.ToAwaitable(owner.Inner.HandleAsync(start++, mode)).GetAwaiter())).Dispose();
                     }
                 }
                 catch (IOException)

@@ -3,10 +3,10 @@ using System.Threading.Tasks;
 
 public sealed class BitmapRequestHandler<TKey>: AbstractRequestHandler<IDisposable, TKey> {
 	public AbstractRequestHandler<ArraySegment<byte>, TKey> Source;
-	public override Task<SharedResource<IDisposable>> HandleAsync2(TKey key, CacheApi.ReadMode mode) {
+	public override Task<SharedResource<IDisposable>> HandleAsync(TKey key, CacheApi.ReadMode mode) {
 		return AsyncBridge.RunOnPool<SharedResource<IDisposable>>(async () => {
 			for(;;) {
-				using(var entry = await TaskExtensions.ToAwaitable(Source.HandleAsync2(key, mode))) {
+				using(var entry = await TaskExtensions.ToAwaitable(Source.HandleAsync(key, mode))) {
 					var bytes = entry.Resource;
 					var bitmap = global::Android.Graphics.BitmapFactory.DecodeStream(new System.IO.MemoryStream(bytes.Array, bytes.Offset, bytes.Count));
 					if(bitmap == null) {
@@ -21,7 +21,7 @@ public sealed class BitmapRequestHandler<TKey>: AbstractRequestHandler<IDisposab
 			}
 		});
 	}
-	public override Task ProcessAsync2(SharedResource<IDisposable> entry, TKey key) {
+	public override Task ProcessAsync(SharedResource<IDisposable> entry, TKey key) {
 		return TaskExtensions.CompletedTrue;
 	}
 }

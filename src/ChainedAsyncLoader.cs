@@ -9,27 +9,27 @@ public sealed class ChainedAsyncLoader<TData, TRequest> : AbstractRequestHandler
     public AbstractRequestHandler<TData, TRequest> Source;
     public AbstractRequestHandler<TData, TRequest> Sink;
 
-    public override async Task<SharedResource<TData>> HandleAsync2(TRequest request, CacheApi.ReadMode mode)
+    public override async Task<SharedResource<TData>> HandleAsync(TRequest request, CacheApi.ReadMode mode)
     {
         if (mode != CacheApi.ReadMode.Refresh)
         {
             try
             {
-                return await Sink.HandleAsync2(request, CacheApi.ReadMode.Default).ToAwaitable();
+                return await Sink.HandleAsync(request, CacheApi.ReadMode.Default).ToAwaitable();
             }
             catch (IOException)
             {
             }
         }
 
-        SharedResource<TData> result = await Source.HandleAsync2(request, mode).ToAwaitable();
-        await Sink.ProcessAsync2(result, request).ToAwaitable();
+        SharedResource<TData> result = await Source.HandleAsync(request, mode).ToAwaitable();
+        await Sink.ProcessAsync(result, request).ToAwaitable();
         return result;
     }
 
-    public override Task ProcessAsync2(SharedResource<TData> result, TRequest request)
+    public override Task ProcessAsync(SharedResource<TData> result, TRequest request)
     {
-        return Sink.ProcessAsync2(result, request);
+        return Sink.ProcessAsync(result, request);
     }
 }
 

@@ -7,13 +7,13 @@ public sealed class FileCacheStore
 {
 	public static string GetFilePath(string key)
 	{
-		return Path.Combine(((IUserSettings)MainActivity2.Current()).GetUserName(), key);
+		return Path.Combine(((IUserSettings)MainActivity.Current()).GetUserName(), key);
 	}
 
 	public ObjectPool<ArraySegment<byte>> Source;
 
 	public override Task<SharedResource<ArraySegment<byte>>>
-	HandleAsync2(
+	HandleAsync(
 		string key,
 		CacheApi.ReadMode mode)
 	{
@@ -59,7 +59,7 @@ public sealed class FileCacheStore
 			});
 	}
 
-	public override Task ProcessAsync2(SharedResource<ArraySegment<byte>>
+	public override Task ProcessAsync(SharedResource<ArraySegment<byte>>
 													  data,
 												  string key)
 	{

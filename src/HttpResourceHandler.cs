@@ -9,7 +9,7 @@ public sealed class HttpResourceHandler : AbstractRequestHandler<ArraySegment<By
 public ObjectPool<ArraySegment<Byte>> Pool;
 public String BaseUrl = StringTable.Get(-1799261420);
 public Int32 TimeoutMs = 9300;
-public override async Task<SharedResource<ArraySegment<Byte>>> HandleAsync2(String key, CacheApi.ReadMode mode)
+public override async Task<SharedResource<ArraySegment<Byte>>> HandleAsync(String key, CacheApi.ReadMode mode)
 {
     HttpWebRequest request = WebRequest.CreateHttp(BaseUrl + key);
 request.Method = StringTable.Get(-1799261414);
@@ -79,4 +79,4 @@ private Task<SharedResource<ArraySegment<Byte>>> ReadResponseAsync(HttpWebReques
 }
 
 
-public override Task ProcessAsync2(SharedResource<ArraySegment<Byte>> item, String key) => TaskExtensions.CompletedTrue;}
+public override Task ProcessAsync(SharedResource<ArraySegment<Byte>> item, String key) => TaskExtensions.CompletedTrue;}

@@ -13,7 +13,7 @@ public sealed class IBatchFetcher<T, TKey> : AbstractRequestHandler<T, TKey>
         this.capacity = capacity;
     }
 
-    public override Task<SharedResource<T>> HandleAsync2(TKey key, CacheApi.ReadMode mode)
+    public override Task<SharedResource<T>> HandleAsync(TKey key, CacheApi.ReadMode mode)
     {
         lock (entries)
         {
@@ -29,7 +29,7 @@ public sealed class IBatchFetcher<T, TKey> : AbstractRequestHandler<T, TKey>
         return TaskExtensions.FromException<SharedResource<T>>(new IOException());
     }
 
-    public override Task ProcessAsync2(SharedResource<T> result, TKey key)
+    public override Task ProcessAsync(SharedResource<T> result, TKey key)
     {
         lock (entries)
         {

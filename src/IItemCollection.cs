@@ -6,5 +6,5 @@ public interface IItemCollection
     [System.Runtime.CompilerServices.IndexerName("Item")]
     object this[int index] { get; }
     int Count { get; }
-    IEnumerator GetEnumerator2();
+    IEnumerator GetEnumerator();
 }

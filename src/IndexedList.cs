@@ -172,7 +172,7 @@ public sealed class IndexedList<T> : IList<T>, IItemCollection where T : IMutabl
 
     object IItemCollection.this[int index] => this[index];
 
-    IEnumerator IItemCollection.GetEnumerator2()
+    IEnumerator IItemCollection.GetEnumerator()
         => CreateEnumerator();
 }
 

@@ -146,14 +146,14 @@ internal sealed class LineCursor
             if (!await App.csInstanceUnique_a.navigationHub.ConfirmAsync(new[] { GetCurrent().BuildDisplayName(), StringTable.Get(-1799262083) }))
                 throw new UnauthorizedAccessException();
         }
-        return await _query.HandleAsync2(GetCurrentIndex(), CacheApi.ReadMode.Default);
+        return await _query.HandleAsync(GetCurrentIndex(), CacheApi.ReadMode.Default);
     }
 
     public async Task PrefetchCurrentAsync()
     {
         try
         {
-            (await _query.HandleAsync2(GetCurrentIndex(), CacheApi.ReadMode.Prefetch)).Dispose();
+            (await _query.HandleAsync(GetCurrentIndex(), CacheApi.ReadMode.Prefetch)).Dispose();
         }
         catch (IOException)
         {
@@ -177,14 +177,14 @@ internal sealed class LineCursor
 
     private async Task LoadFileAsync(string fileName, BitmapRequestHandler<string> output)
     {
-        using (var reader = new StreamReader(MainActivity2.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
+        using (var reader = new StreamReader(MainActivity.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
         {
             string line;
             while ((line = await reader.ReadLineAsync()) != null)
             {
                 try
                 {
-                    (await output.HandleAsync2(line, CacheApi.ReadMode.Prefetch)).Dispose();
+                    (await output.HandleAsync(line, CacheApi.ReadMode.Prefetch)).Dispose();
                 }
                 catch (Exception e)
                 {
@@ -198,7 +198,7 @@ internal sealed class LineCursor
     {
         var lines = new List<string>();
         string fileName = App.csInstanceUnique_a.cAjouteLangueA_s(StringTable.Get(-1799261706));
-        using (var reader = new StreamReader(MainActivity2.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
+        using (var reader = new StreamReader(MainActivity.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
         {
             SetRecords(new List<CacheKey>());
             SetGroupStarts(new List<int>(new [] { 0 }));

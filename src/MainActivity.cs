@@ -18,10 +18,10 @@ using Xamarin.Forms.Platform.Android;
 
 [assembly: ExportRenderer(typeof(net.obrenor.Gui.PictureView), typeof(PictureViewRenderer))]
 
-public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsSource {
+public class MainActivity : FormsApplicationActivity, IUserSettings, ISettingsSource {
 
     public bool exitFlag = false;
-    private static volatile MainActivity2 currentActivity;
+    private static volatile MainActivity currentActivity;
     private Coordinates.DisplayOrientation currentDeviceOrientation;
     private MediaApplication currentRecord;
     private string internalStorage;
@@ -36,7 +36,7 @@ public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsS
     private static int permissionRequestCode;
     private readonly SortedDictionary<int, PermissionRequest> pendingRequests = new SortedDictionary<int, PermissionRequest>();
 
-    public MainActivity2() {
+    public MainActivity() {
         currentActivity = this;
     }
     public override void OnBackPressed() {
@@ -60,7 +60,7 @@ public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsS
     public void SetUserEmail(string value) {
         Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().ResolveFileName(value ?? Application.Context.PackageName)));
     }
-    public static MainActivity2 Current() {
+    public static MainActivity Current() {
         return currentActivity;
     }
     public Coordinates.DisplayOrientation GetEntry() {

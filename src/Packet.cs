@@ -11,8 +11,8 @@ public sealed class Packet<TKey> : AbstractRequestHandler<ArraySegment<byte>, TK
         this.inner = inner;
     }
 
-    public override async Task<SharedResource<ArraySegment<byte>>> HandleAsync2(TKey key, CacheApi.ReadMode mode) {
-        SharedResource<ArraySegment<byte>> result = await inner.HandleAsync2(key, mode).ToAwaitable();
+    public override async Task<SharedResource<ArraySegment<byte>>> HandleAsync(TKey key, CacheApi.ReadMode mode) {
+        SharedResource<ArraySegment<byte>> result = await inner.HandleAsync(key, mode).ToAwaitable();
         lock (encryptor) {
             encryptor.DeriveBlockKey(result.Resource.Count);
             encryptor.XorInPlace(result.Resource);
@@ -20,5 +20,5 @@ public sealed class Packet<TKey> : AbstractRequestHandler<ArraySegment<byte>, TK
         return result;
     }
 
-    public override Task ProcessAsync2(SharedResource<ArraySegment<byte>> result, TKey key) => TaskExtensions.CompletedTrue;
+    public override Task ProcessAsync(SharedResource<ArraySegment<byte>> result, TKey key) => TaskExtensions.CompletedTrue;
 }

@@ -28,7 +28,7 @@ namespace net.obrenor.MediaEntity {
 		public Task onInitAsync() {
 
 			// Chargement de l'illustration projetée.
-			dje_zKPBQXS85B6JQMC2_ejd.affiche(Android.Graphics.BitmapFactory.DecodeResource((MainActivity2.Current() as Android.Content.Context).Resources, Resource.Drawable.mecstockcellule), PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			dje_zKPBQXS85B6JQMC2_ejd.affiche(Android.Graphics.BitmapFactory.DecodeResource((MainActivity.Current() as Android.Content.Context).Resources, Resource.Drawable.mecstockcellule), PictureView.AutoDisposeMode.DOT_NET_IMAGE);
 			return TaskExtensions.CompletedTrue;
 		}
 		

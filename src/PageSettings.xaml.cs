@@ -40,7 +40,7 @@ namespace net.obrenor.MediaEntity {
 
             pictureView.affiche(
              global::Android.Graphics.BitmapFactory.DecodeResource(
-                            MainActivity2.Current().Resources,
+                            MainActivity.Current().Resources,
                             2130837581
                         ),
              PictureView.AutoDisposeMode.DOT_NET_IMAGE

@@ -16,12 +16,12 @@ public class ChainTests
     {
         public readonly List<(TKey Key, ReadMode Mode)> Asked = new List<(TKey, ReadMode)>();
         public Func<TKey, Task<byte[]>> Answer;
-        public override async Task<SharedResource<ArraySegment<byte>>> HandleAsync2(TKey key, ReadMode mode)
+        public override async Task<SharedResource<ArraySegment<byte>>> HandleAsync(TKey key, ReadMode mode)
         {
             lock (Asked) Asked.Add((key, mode));
             return new SharedResource<ArraySegment<byte>> { Resource = new ArraySegment<byte>(await Answer(key)) };
         }
-        public override Task ProcessAsync2(SharedResource<ArraySegment<byte>> result, TKey key) => Task.CompletedTask;
+        public override Task ProcessAsync(SharedResource<ArraySegment<byte>> result, TKey key) => Task.CompletedTask;
         public List<TKey> Keys() { lock (Asked) return Asked.Select(a => a.Key).ToList(); }
     }
 
@@ -35,26 +35,26 @@ public class ChainTests
             BaseOffset = 3,
             Inner = new ChainedAsyncLoader<ArraySegment<byte>, int> { Sink = new IBatchFetcher<ArraySegment<byte>, int>(14), Source = source }
         };
-        Assert.Equal(0, (await query.HandleAsync2(0, default)).Resource[0]);
+        Assert.Equal(0, (await query.HandleAsync(0, default)).Resource[0]);
         Assert.True(SpinWait.SpinUntil(() => source.Keys().Contains(3), 5000));
-        Task<SharedResource<ArraySegment<byte>>> cached = query.HandleAsync2(1, default); // while the prefetch hangs on 3
+        Task<SharedResource<ArraySegment<byte>>> cached = query.HandleAsync(1, default); // while the prefetch hangs on 3
         Assert.Same(cached, await Task.WhenAny(cached, Task.Delay(3000)));
         Assert.Equal(1, cached.Result.Resource[0]);
         gate.SetResult(true);
         Assert.True(SpinWait.SpinUntil(() => source.Keys().Contains(4), 5000));
         Thread.Sleep(300);
         Assert.Equal(new[] { 0, 1, 2, 3, 4 }, source.Keys().OrderBy(key => key));
-        (await query.HandleAsync2(1, CacheApi.ReadMode.Refresh)).Dispose();
+        (await query.HandleAsync(1, CacheApi.ReadMode.Refresh)).Dispose();
         Assert.Equal(2, source.Keys().Count(key => key == 1));
 
         var memory = new IBatchFetcher<IDisposable, int>(2);
         var streams = new[] { new MemoryStream(), new MemoryStream(), new MemoryStream() };
         for (int i = 0; i < 3; i++)
             using (var entry = new SharedResource<IDisposable> { Resource = streams[i] })
-                await memory.ProcessAsync2(entry, i);
-        await Assert.ThrowsAsync<IOException>(() => memory.HandleAsync2(0, default));
+                await memory.ProcessAsync(entry, i);
+        await Assert.ThrowsAsync<IOException>(() => memory.HandleAsync(0, default));
         Assert.Equal((false, true), (streams[0].CanRead, streams[1].CanRead));
-        Assert.Same(streams[2], (await memory.HandleAsync2(2, default)).Resource);
+        Assert.Same(streams[2], (await memory.HandleAsync(2, default)).Resource);
     }
 
     [Fact]
@@ -73,12 +73,12 @@ public class ChainTests
 
         var source = new Source<string> { Answer = key => Task.FromResult(key == "panel" ? encrypted.To.ToArray() : new byte[] { 1, 2, 3 }) };
         var panels = new BitmapRequestHandler<string> { Source = new Packet<string>(StringTable.Get(-1799262104), source) };
-        using (var panel = await panels.HandleAsync2("panel", default))
+        using (var panel = await panels.HandleAsync("panel", default))
             Assert.Equal(2, ((Android.Graphics.Bitmap)panel.Resource).Width);
-        Task<SharedResource<IDisposable>> cached = panels.HandleAsync2("cached", CacheApi.ReadMode.Cached);
+        Task<SharedResource<IDisposable>> cached = panels.HandleAsync("cached", CacheApi.ReadMode.Cached);
         Assert.Same(cached, await Task.WhenAny(cached, Task.Delay(5000)));
         await Assert.ThrowsAsync<IOException>(() => cached);
-        await Assert.ThrowsAsync<IOException>(() => panels.HandleAsync2("prefetched", CacheApi.ReadMode.Prefetch));
+        await Assert.ThrowsAsync<IOException>(() => panels.HandleAsync("prefetched", CacheApi.ReadMode.Prefetch));
         Assert.Equal(new[] { CacheApi.ReadMode.Default, CacheApi.ReadMode.Cached, CacheApi.ReadMode.Refresh, CacheApi.ReadMode.Prefetch },
             source.Asked.Select(a => a.Mode));
     }
@@ -86,7 +86,7 @@ public class ChainTests
     sealed class Reader : AsyncReader
     {
         public MemoryStream From;
-        public override Task<int> ReadAsync3(ArraySegment<byte> b, CancellationToken t) => From.ReadAsync(b.Array, b.Offset, b.Count, t);
+        public override Task<int> ReadAsync(ArraySegment<byte> b, CancellationToken t) => From.ReadAsync(b.Array, b.Offset, b.Count, t);
     }
 
     sealed class Writer : AsyncWriter
@@ -102,20 +102,20 @@ public class ChainTests
         using (var emulator = Run.Start())
         {
             emulator.Phone.See("PageAcceuil");
-            string cache = MainActivity2.Current().CacheDir.Path;
+            string cache = MainActivity.Current().CacheDir.Path;
             var pool = new ByteSegmentProvider(8);
             var store = new FileCacheStore { Source = pool };
-            await store.ProcessAsync2(new SharedResource<ArraySegment<byte>> { Resource = new ArraySegment<byte>(new byte[] { 9, 1, 2, 3, 9 }, 1, 3) }, "fr3-kept");
+            await store.ProcessAsync(new SharedResource<ArraySegment<byte>> { Resource = new ArraySegment<byte>(new byte[] { 9, 1, 2, 3, 9 }, 1, 3) }, "fr3-kept");
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(cache, "fr3-kept")));
             byte[] buffer;
-            using (var kept = await store.HandleAsync2("fr3-kept", default))
+            using (var kept = await store.HandleAsync("fr3-kept", default))
             {
                 Assert.Equal(new byte[] { 1, 2, 3 }, kept.Resource.ToArray());
                 buffer = kept.Resource.Array;
             }
-            await Assert.ThrowsAnyAsync<IOException>(() => store.HandleAsync2("fr3-none", default));
+            await Assert.ThrowsAnyAsync<IOException>(() => store.HandleAsync("fr3-none", default));
             File.WriteAllBytes(Path.Combine(cache, "fr3-big"), new byte[9]); // more than the buffer holds
-            await Assert.ThrowsAnyAsync<IOException>(() => store.HandleAsync2("fr3-big", default));
+            await Assert.ThrowsAnyAsync<IOException>(() => store.HandleAsync("fr3-big", default));
             Assert.False(File.Exists(Path.Combine(cache, "fr3-big")));
             Assert.Same(buffer, pool.Acquire().Resource.Array); // neither failed read kept it
         }
@@ -133,7 +133,7 @@ public class ChainTests
             Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
             var http = new HttpResourceHandler { Pool = new ByteSegmentProvider(64), BaseUrl = "http://" + listener.LocalEndpoint + "/", TimeoutMs = 300 };
             var clock = Stopwatch.StartNew();
-            await Assert.ThrowsAsync<IOException>(() => http.HandleAsync2("fr3-none", default));
+            await Assert.ThrowsAsync<IOException>(() => http.HandleAsync("fr3-none", default));
             Assert.InRange(clock.ElapsedMilliseconds, 250, 5000);
             Assert.Same(accepted, await Task.WhenAny(accepted, Task.Delay(5000))); // it did reach the listener
             accepted.Result.Dispose();

@@ -24,12 +24,12 @@ public class HelperTests2
         await Assert.ThrowsAsync<IOException>(() => reader.ReadByteAsync(No));
 
         var writer = new Writer();
-        await writer.WriteAsync2(new byte[1], 0, 0, No);
-        await writer.FlushAsync2(No);
+        await writer.WriteAsync(new byte[1], 0, 0, No);
+        await writer.FlushAsync(No);
         Assert.Equal(0, writer.Writes + writer.Flushes);
-        await writer.WriteAsync4((byte)'x', No);
-        await writer.WriteAsync3(Bytes("yz"), No);
-        await writer.FlushAsync2(No);
+        await writer.WriteAsync((byte)'x', No);
+        await writer.WriteAsync(Bytes("yz"), No);
+        await writer.FlushAsync(No);
         await writer.FlushPendingAsync(No);
         Assert.Equal("xyz", Text(writer.Target.ToArray()));
         Assert.Equal(1, writer.Flushes);
@@ -194,7 +194,7 @@ public class HelperTests2
         public int Delay;
         public bool Cancel;
         public Reader(byte[] data) { source = new MemoryStream(data); }
-        public override async Task<int> ReadAsync3(ArraySegment<byte> buffer, CancellationToken token)
+        public override async Task<int> ReadAsync(ArraySegment<byte> buffer, CancellationToken token)
         {
             await Task.Delay(Delay);
             if (Cancel) throw new OperationCanceledException();

@@ -86,7 +86,7 @@ public sealed class ContentServer : IDisposable
     {
         private readonly MemoryStream source;
         public BytesReader(byte[] data) { source = new MemoryStream(data); }
-        public override Task<int> ReadAsync3(ArraySegment<byte> buffer, CancellationToken cancellationToken) =>
+        public override Task<int> ReadAsync(ArraySegment<byte> buffer, CancellationToken cancellationToken) =>
             source.ReadAsync(buffer.Array, buffer.Offset, buffer.Count, cancellationToken);
     }
 
