@@ -19,7 +19,7 @@ public sealed class AesEncryptor
 		_buffer = new byte[_buffSize];
 	}
 
-	public void SetMd51(string passcode)
+	public void SetPasscode(string passcode)
 	{
 		MemoryStream memoryStream = new MemoryStream();
 		StreamWriter streamWriter = new StreamWriter(memoryStream, new UTF8Encoding(false));

@@ -23,7 +23,7 @@ public class MediaApplication : Xamarin.Forms.Application {
 
     protected override void OnStart() {
         if (started)
-            throw new Exception(cef_qXTY2RVPG6DJ3TNT3XRVY4XV2SQ4QHJ7CDSH6D32U8X6ZS5DATXBA_ejd._820768114_ejd);
+            throw new Exception(ExceptionMessages.AlreadyStarted);
         started = true;
         ThreadAffinity.CaptureThreadId();
         base.OnStart();

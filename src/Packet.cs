@@ -7,7 +7,7 @@ public sealed class Packet<TKey> : AbstractRequestHandler<ArraySegment<byte>, TK
     private readonly AbstractRequestHandler<ArraySegment<byte>, TKey> inner;
 
     public Packet(string passcode, AbstractRequestHandler<ArraySegment<byte>, TKey> inner) {
-        encryptor.SetMd51(passcode);
+        encryptor.SetPasscode(passcode);
         this.inner = inner;
     }
 

@@ -23,12 +23,12 @@ namespace net.obrenor.MediaEntity {
 #pragma warning disable CS0618 // Le type ou le membre est obsolète
 			InitializeComponent();
 #pragma warning restore CS0618 // Le type ou le membre est obsolète
-			dje_zKPBQXS85B6JQMC2_ejd.cOnTapped_a = SurIllustrationTouchee;
+			_pictureImage.cOnTapped_a = SurIllustrationTouchee;
 		}
 		public Task onInitAsync() {
 
 			// Chargement de l'illustration projetée.
-			dje_zKPBQXS85B6JQMC2_ejd.affiche(Android.Graphics.BitmapFactory.DecodeResource((MainActivity.Current() as Android.Content.Context).Resources, Resource.Drawable.mecstockcellule), PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			_pictureImage.affiche(Android.Graphics.BitmapFactory.DecodeResource((MainActivity.Current() as Android.Content.Context).Resources, Resource.Drawable.mecstockcellule), PictureView.AutoDisposeMode.DOT_NET_IMAGE);
 			return TaskExtensions.CompletedTrue;
 		}
 		
@@ -50,13 +50,13 @@ namespace net.obrenor.MediaEntity {
 			if (!Etats_e.MoveNext()) {
 				throw new System.IO.IOException();
 			}
-			dje_z9J7V5Y3C6A5Q8VZ_ejd.Text = " " + Titre_s + cEpisodeNo_s32.ToString("D") + " " + Etats_e.Current.GetToken() + " ";
+			_labelUnEpisode.Text = " " + Titre_s + cEpisodeNo_s32.ToString("D") + " " + Etats_e.Current.GetToken() + " ";
 			if (!Etats_e.MoveNext()) {
 				throw new System.IO.IOException();
 			}
-			dje_zTTC4EDNGMM5GWVTFR3RE2UGFVSQA_ejd.Text = " " + Devise_s + " " + Etats_e.Current.GetToken() + " ";
+			_labelTousEpisodes.Text = " " + Devise_s + " " + Etats_e.Current.GetToken() + " ";
 		}
-		void dje_zBGXS8UUFSYWPVCQ_ejd(object Expediteur_s, EventArgs e) {
+		void RetourAccueil(object Expediteur_s, EventArgs e) {
 			PageNavigator.Current().aller(this, new PageAcceuil());
 		}
 		
@@ -72,11 +72,11 @@ namespace net.obrenor.MediaEntity {
 		public Task onKillAbortedAsync() { return TaskExtensions.CompletedTrue; }
 		
 		// Adapté pour permettre qu'elle soit appelée par un .Dispose() manuel. 
-		public void Dispose() { dje_zKPBQXS85B6JQMC2_ejd.Dispose(); }
+		public void Dispose() { _pictureImage.Dispose(); }
 		async Task AcheteAsync(string Cle_s) {
 			try {
 				await App.csInstanceUnique_a.navigationHub.AcheteAsync(Cle_s);
-				dje_zBGXS8UUFSYWPVCQ_ejd(null, null);
+				RetourAccueil(null, null);
 			} catch (System.IO.IOException) {
 				PageNavigator.Current().aller(this, new OfflinePage());
 			}

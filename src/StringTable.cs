@@ -37,8 +37,8 @@ public static class StringTable
     }
 }
 
-internal static class cef_qXTY2RVPG6DJ3TNT3XRVY4XV2SQ4QHJ7CDSH6D32U8X6ZS5DATXBA_ejd
+internal static class ExceptionMessages
 {
-    internal const string _829845998_ejd = "The platform failed.";
-    internal const string _820768114_ejd = "The application is already started.";
+    internal const string PlatformFailed = "The platform failed.";
+    internal const string AlreadyStarted = "The application is already started.";
 }

@@ -65,7 +65,7 @@ public class ChainTests
         bmp.Write((byte)'B'); bmp.Write((byte)'M'); bmp.Write(62); bmp.Write(0); bmp.Write(54);
         bmp.Write(40); bmp.Write(2); bmp.Write(1); bmp.Write((short)1); bmp.Write((short)24); bmp.Write(0); bmp.Write(8);
         var encryptor = new AesEncryptor();
-        encryptor.SetMd51(StringTable.Get(-1799262104));
+        encryptor.SetPasscode(StringTable.Get(-1799262104));
         encryptor.DeriveBlockKey(picture.Length);
         var encrypted = new Writer();
         await encryptor.Encrypt(new Reader { From = new MemoryStream(picture) }, encrypted, CancellationToken.None);

@@ -42,7 +42,7 @@ public class HelperTests2
         Assert.Equal(3, copy.Writes);
 
         var aes = new AesEncryptor();
-        aes.SetMd51("DorneLix-cases-3");
+        aes.SetPasscode("DorneLix-cases-3");
         aes.DeriveBlockKey(plain.Length);
         var cipher = new Writer();
         await aes.Encrypt(new Reader(plain), cipher, No);

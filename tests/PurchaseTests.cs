@@ -3,7 +3,7 @@ using Xunit;
 
 public class PurchaseTests
 {
-    const string EpisodeLabel = "dje_z9J7V5Y3C6A5Q8VZ_ejd", AllLabel = "dje_zTTC4EDNGMM5GWVTFR3RE2UGFVSQA_ejd";
+    const string EpisodeLabel = "_labelUnEpisode", AllLabel = "_labelTousEpisodes";
 
     [Fact]
     public void APaidEpisodeShowsThePurchasePageUntilItIsBought()
@@ -19,7 +19,7 @@ public class PurchaseTests
             Assert.Equal(new[] { "purchases", "details /api/achat/offre/5,/api/achat/offre/tous-les-episodes", "buy /api/achat/offre/5",
                 "purchases", "details /api/achat/offre/5,/api/achat/offre/tous-les-episodes", "buy /api/achat/offre/tous-les-episodes" }, Store.Calls);
             emulator.Tap("webView4", "PageAchat");
-            emulator.Tap("dje_zKPBQXS85B6JQMC2_ejd", "PageAcceuil");
+            emulator.Tap("_pictureImage", "PageAcceuil");
             Store.MarkBought("/api/achat/offre/5");
             emulator.Tap("webView4", "_pictureImage PictureView picture=stream 113x60");
         }

@@ -75,7 +75,7 @@ public sealed class ContentServer : IDisposable
     private static async Task<byte[]> EncryptAsync(byte[] data)
     {
         var encryptor = new AesEncryptor();
-        encryptor.SetMd51(StringTable.Get(-1799262104));
+        encryptor.SetPasscode(StringTable.Get(-1799262104));
         encryptor.DeriveBlockKey(data.Length);
         var target = new BytesWriter();
         await encryptor.Encrypt(new BytesReader(data), target, CancellationToken.None);
