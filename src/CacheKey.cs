@@ -46,23 +46,21 @@ public sealed class SettingsProvider
 
 public sealed class CacheKey
 {
-    #region Test
-
-    private static readonly string GENERIC_JAPAN = RegionSettingsConstant.EAST_ASIA.Hong_Kong + "-" + RegionSettingsConstant.EAST_ASIA.Generic_Jpn;
+    private static readonly string PINNED_KIND = RegionSettingsConstant.EAST_ASIA.Hong_Kong + "-" + RegionSettingsConstant.EAST_ASIA.Generic_Jpn;
 
     private static readonly string SINGAPORE = RegionSettingsConstant.EAST_ASIA.Singapore + "-" + RegionSettingsConstant.EAST_ASIA.Singapore;
 
-    private static readonly string MALAYSIA = RegionSettingsConstant.EAST_ASIA.Singapore + "-" + RegionSettingsConstant.EAST_ASIA.Malaysia;
+    private static readonly string PUBLISHED_KIND = RegionSettingsConstant.EAST_ASIA.Singapore + "-" + RegionSettingsConstant.EAST_ASIA.Malaysia;
 
     private static readonly string TAIWAN = RegionSettingsConstant.EAST_ASIA.Hong_Kong + "-" + RegionSettingsConstant.EAST_ASIA.Taiwan;
 
     private string CurrentRegionSettings;
-    private bool nonMalaysiaChi;
+    private bool versioned;
 
-    private bool isMalaysiaEng;
-    private bool isMalaysiaChi;
+    private bool published;
+    private bool pinned;
 
-    private int hour;
+    private int sequenceNumber;
 
     public string GetKey()
     {
@@ -83,119 +81,117 @@ public sealed class CacheKey
         var regionSettings = GetKey().Split('.');
 
         var settingReg = regionSettings[1];
-        if (settingReg == GENERIC_JAPAN)
+        if (settingReg == PINNED_KIND)
         {
-            SetNonMalaysiaChi(false);
-            SetMalaysiaChi(true);
+            SetVersioned(false);
+            SetPinned(true);
 
             var lang = regionSettings[2];
-            if (lang == MALAYSIA)
+            if (lang == PUBLISHED_KIND)
             {
-                SetMalaysiaEng(true);
+                SetPublished(true);
             }
             else
             {
-                SetMalaysiaEng(false);
+                SetPublished(false);
             }
         }
         else
         {
-            SetMalaysiaChi(false);
+            SetPinned(false);
 
-            if (settingReg == MALAYSIA)
+            if (settingReg == PUBLISHED_KIND)
             {
-                SetMalaysiaEng(true);
-                SetNonMalaysiaChi(true);
+                SetPublished(true);
+                SetVersioned(true);
             }
             else if (settingReg == SINGAPORE
                 || settingReg == TAIWAN
                 || settingReg == RegionSettingsConstant.EAST_ASIA.Hong_Kong)
             {
-                SetMalaysiaEng(false);
-                SetNonMalaysiaChi(true);
+                SetPublished(false);
+                SetVersioned(true);
             }
             else
             {
-                SetMalaysiaEng(false);
-                SetNonMalaysiaChi(false);
+                SetPublished(false);
+                SetVersioned(false);
             }
         }
 
-        SetHour(int.Parse(GetKey().Split('-')[1].Substring(14, 2)));
+        SetSequenceNumber(int.Parse(GetKey().Split('-')[1].Substring(14, 2)));
     }
 
-    public string BuildDisplayName()
+    public string BuildOfferPath()
     {
-        var HOUR = GetSequenceNumber();
+        var number = GetSequenceNumber();
 
-        return RegionSettingsConstant.MTM_TZONE.STR_RGSETTUPD + HOUR.ToString(NumberFormatInfo.InvariantInfo);
+        return RegionSettingsConstant.OFFER.PATH_PREFIX + number.ToString(NumberFormatInfo.InvariantInfo);
     }
 
     public bool IsPublished()
     {
-        return isMalaysiaEng;
+        return published;
     }
 
-    private void SetMalaysiaEng(bool b)
+    private void SetPublished(bool b)
     {
-        isMalaysiaEng = b;
+        published = b;
     }
 
     public bool IsVersioned()
     {
-        return nonMalaysiaChi;
+        return versioned;
     }
 
-    private void SetNonMalaysiaChi(bool b)
+    private void SetVersioned(bool b)
     {
-        nonMalaysiaChi = b;
+        versioned = b;
     }
 
     public bool IsPinned()
     {
-        return isMalaysiaChi;
+        return pinned;
     }
 
-    private void SetMalaysiaChi(bool b)
+    private void SetPinned(bool b)
     {
-        isMalaysiaChi = b;
+        pinned = b;
     }
 
     public int GetSequenceNumber()
     {
-        return hour;
+        return sequenceNumber;
     }
 
-    private void SetHour(int h)
+    private void SetSequenceNumber(int number)
     {
-        hour = h;
+        sequenceNumber = number;
     }
-
-    #endregion
 }
 
 public abstract class ObjectPool<TContext>
 {
-    private readonly System.Collections.Generic.List<SharedResource<TContext>> _weakRefs = new System.Collections.Generic.List<SharedResource<TContext>>();
+    private readonly System.Collections.Generic.List<SharedResource<TContext>> _items = new System.Collections.Generic.List<SharedResource<TContext>>();
 
     protected abstract TContext CreateItem();
 
     public SharedResource<TContext> Acquire()
     {
-        foreach (var weakRef in _weakRefs)
+        foreach (var item in _items)
         {
-            if (!weakRef.IsUnreferenced())
+            if (!item.IsUnreferenced())
             {
                 continue;
             }
 
-            weakRef.AddReference();
+            item.AddReference();
 
-            return weakRef;
+            return item;
         }
 
         var actualResult = new SharedResource<TContext> { Resource = CreateItem() };
-        _weakRefs.Add(actualResult);
+        _items.Add(actualResult);
 
         return actualResult;
     }
