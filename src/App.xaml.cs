@@ -26,7 +26,7 @@ namespace net.obrenor.MediaEntity
 
 		public App(IUserSettings ùroot_r) : base(ùroot_r)
 		{
-			if(ùroot_r.GetTertiaryStore().Norm() > 6.93) cSuffixeTabTel_s = csConfig_ts.csSuffixeTablette_s;
+			if(ùroot_r.GetRealDisplayInformationDIP().Norm() > 6.93) cSuffixeTabTel_s = csConfig_ts.csSuffixeTablette_s;
 			else cSuffixeTabTel_s = csConfig_ts.csSuffixeTelephone_s;
 
 			InitializeComponent();
@@ -57,7 +57,7 @@ namespace net.obrenor.MediaEntity
 		{
 			get
 			{
-				return Path.Combine(csInstanceUnique_a.Platform.GetUserEmail(), csConfig_ts.csFichierRepriseLecture_s);
+				return Path.Combine(csInstanceUnique_a.Platform.GetFilesPath(), csConfig_ts.csFichierRepriseLecture_s);
 			}
 		}
 
@@ -123,7 +123,7 @@ namespace net.obrenor.MediaEntity
 			lTabCharSeparateur_t = new char[]{'-'};
 			try
 			{
-				foreach(var lFichier_s in (await StringExtensions.GetFilesAsync(Platform.GetUserName())))
+				foreach(var lFichier_s in (await StringExtensions.GetFilesAsync(Platform.GetInternalPath())))
 				{
 					if(lCancelToken_i.IsCancellationRequested) break;
 

@@ -69,21 +69,21 @@ public sealed class AssetsUtility : IFileStorage
     }
 
     /// <summary>
-    /// 获取ffmpeg资源
+    /// 获取商店页面地址
     /// </summary>
     /// <param name="fileName"></param>
     /// <returns></returns>
-    public string GetFullPath(string fileName)
+    public string GetStoreUri(string fileName)
     {
-        return ResolveFileName(fileName);
+        return FormatStoreUri(fileName);
     }
 
     /// <summary>
-    /// ffmpeg程序全路径
+    /// 商店页面地址
     /// </summary>
     /// <param name="fileName"></param>
     /// <returns></returns>
-    public string ResolveFileName(string fileName)
+    public string FormatStoreUri(string fileName)
     {
         return string.Format(StringTable.Get(-1799259359), fileName);
     }

@@ -7,7 +7,7 @@ public sealed class FileCacheStore
 {
 	public static string GetFilePath(string key)
 	{
-		return Path.Combine(((IUserSettings)MainActivity.Current()).GetUserName(), key);
+		return Path.Combine(((IUserSettings)MainActivity.Current()).GetInternalPath(), key);
 	}
 
 	public ObjectPool<ArraySegment<byte>> Source;

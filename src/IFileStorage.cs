@@ -5,6 +5,6 @@ public interface IFileStorage
 {
     Task SaveStreamAsync(MemoryStream stream, string fileName);
     Task WriteStreamAsync(string fileName, MemoryStream stream);
-    string GetFullPath(string name);
-    string ResolveFileName(string name);
+    string GetStoreUri(string name);
+    string FormatStoreUri(string name);
 }

@@ -1,11 +1,11 @@
 public interface ISettingsSource
 {
-    Coordinates.DisplayOrientation GetEntry();
-    void SetEntry(Coordinates.DisplayOrientation value);
-    Coordinates GetPrimaryStore();
-    Coordinates GetSecondaryStore();
-    Coordinates GetTertiaryStore();
-    Coordinates GetDefaultStore();
-    double GetScale();
-    double GetSecondaryScale();
+    Coordinates.DisplayOrientation GetOrientation();
+    void SetOrientation(Coordinates.DisplayOrientation value);
+    Coordinates GetDisplayInformation();
+    Coordinates GetDeviceInformation();
+    Coordinates GetRealDisplayInformationDIP();
+    Coordinates GetDisplayInformationDIP();
+    double GetDensityDpi();
+    double GetDensity();
 }

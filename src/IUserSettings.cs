@@ -1,11 +1,11 @@
 public interface IUserSettings : ISettingsSource
 {
-    MediaApplication GetRecord();
-    void SetRecord(MediaApplication value);
-    void ClearRecord();
-    string GetUserName();
-    string GetUserEmail();
-    string GetUserToken();
+    MediaApplication GetApplication();
+    void SetApplication(MediaApplication value);
+    void ClearApplication();
+    string GetInternalPath();
+    string GetFilesPath();
+    string GetExternalFilesDirPath();
     string GetUserLocale();
-    void SetUserName(string value);
-    void SetUserEmail(string value); }
+    void OpenStorePage(string value);
+    void OpenStoreUri(string value); }

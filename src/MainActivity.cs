@@ -23,7 +23,7 @@ public class MainActivity : FormsApplicationActivity, IUserSettings, ISettingsSo
     public bool exitFlag = false;
     private static volatile MainActivity currentActivity;
     private Coordinates.DisplayOrientation currentDeviceOrientation;
-    private MediaApplication currentRecord;
+    private MediaApplication currentApplication;
     private string internalStorage;
     private string filesDir;
     private string externalFilesDir;
@@ -54,19 +54,19 @@ public class MainActivity : FormsApplicationActivity, IUserSettings, ISettingsSo
     public void OpenAppSettings() {
         OpenActivityForAction("android.settings.APPLICATION_DETAILS_SETTINGS");
     }
-    public void SetUserName(string value) {
-        Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().GetFullPath(value ?? Application.Context.PackageName)));
+    public void OpenStorePage(string value) {
+        Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().GetStoreUri(value ?? Application.Context.PackageName)));
     }
-    public void SetUserEmail(string value) {
-        Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().ResolveFileName(value ?? Application.Context.PackageName)));
+    public void OpenStoreUri(string value) {
+        Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().FormatStoreUri(value ?? Application.Context.PackageName)));
     }
     public static MainActivity Current() {
         return currentActivity;
     }
-    public Coordinates.DisplayOrientation GetEntry() {
+    public Coordinates.DisplayOrientation GetOrientation() {
         return currentDeviceOrientation;
     }
-    public void SetEntry(Coordinates.DisplayOrientation value) {
+    public void SetOrientation(Coordinates.DisplayOrientation value) {
         if (value == currentDeviceOrientation) return;
         currentDeviceOrientation = value;
         switch (value) {
@@ -84,14 +84,14 @@ public class MainActivity : FormsApplicationActivity, IUserSettings, ISettingsSo
                 break;
         }
     }
-    public MediaApplication GetRecord() {
-        return currentRecord;
+    public MediaApplication GetApplication() {
+        return currentApplication;
     }
-    public void SetRecord(MediaApplication value) {
-        currentRecord = value;
+    public void SetApplication(MediaApplication value) {
+        currentApplication = value;
     }
-    public void ClearRecord() {
-        currentRecord = null;
+    public void ClearApplication() {
+        currentApplication = null;
     }
     protected override void OnCreate(Bundle savedInstanceState) {
         base.OnCreate(savedInstanceState);
@@ -108,34 +108,34 @@ public class MainActivity : FormsApplicationActivity, IUserSettings, ISettingsSo
             X = Resources.DisplayMetrics.WidthPixels,
             Y = Resources.DisplayMetrics.HeightPixels
         });
-        SetDisplayInformation(GetSecondaryStore());
+        SetDisplayInformation(GetDeviceInformation());
         SetDensity(Resources.DisplayMetrics.Density);
         SetDisplayInformationDIP(new Coordinates {
-            X = (GetSecondaryStore().X / GetSecondaryScale()),
-            Y = (GetSecondaryStore().Y / GetSecondaryScale())
+            X = (GetDeviceInformation().X / GetDensity()),
+            Y = (GetDeviceInformation().Y / GetDensity())
         });
         SetRealDisplayInformationDIP(new Coordinates {
-            X = (GetSecondaryStore().X / GetScale()),
-            Y = (GetSecondaryStore().Y / GetScale())
+            X = (GetDeviceInformation().X / GetDensityDpi()),
+            Y = (GetDeviceInformation().Y / GetDensityDpi())
         });
     }
-    public string GetUserName() { return internalStorage; }
+    public string GetInternalPath() { return internalStorage; }
     private void SetInternalPath(String value) { internalStorage = value; }
-    public string GetUserEmail() { return filesDir; }
+    public string GetFilesPath() { return filesDir; }
     private void SetFilesPath(String value) { filesDir = value; }
-    public string GetUserToken() { return externalFilesDir; }
+    public string GetExternalFilesDirPath() { return externalFilesDir; }
     private void SetExternalFilesDirPath(String value) { externalFilesDir = value; }
-    public Coordinates GetTertiaryStore() { return realDipInfo; }
+    public Coordinates GetRealDisplayInformationDIP() { return realDipInfo; }
     private void SetRealDisplayInformationDIP(Coordinates value) { realDipInfo = value; }
-    public Coordinates GetSecondaryStore() { return deviceInfo; }
+    public Coordinates GetDeviceInformation() { return deviceInfo; }
     private void SetDeviceInformation(Coordinates value) { deviceInfo = value; }
-    public Coordinates GetPrimaryStore() { return displayInfo; }
+    public Coordinates GetDisplayInformation() { return displayInfo; }
     private void SetDisplayInformation(Coordinates value) { displayInfo = value; }
-    public Coordinates GetDefaultStore() { return dipInfo; }
+    public Coordinates GetDisplayInformationDIP() { return dipInfo; }
     private void SetDisplayInformationDIP(Coordinates value) { dipInfo = value; }
-    public double GetScale() { return densityDpi; }
+    public double GetDensityDpi() { return densityDpi; }
     private void SetDensityDpi(double value) { densityDpi = value; }
-    public double GetSecondaryScale() { return density; }
+    public double GetDensity() { return density; }
     private void SetDensity(double value) { density = value; }
     public string GetUserLocale() {
         return CultureInfo.CurrentCulture.TwoLetterISOLanguageName;

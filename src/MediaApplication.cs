@@ -10,13 +10,13 @@ public class MediaApplication : Xamarin.Forms.Application {
 
     protected MediaApplication(IUserSettings userSettings) {
         this.Platform = userSettings;
-        userSettings.SetRecord(this);
+        userSettings.SetApplication(this);
         instance = this;
     }
 
     public Coordinates.DisplayOrientation cEcranTourneDe_s16 {
-        get { return Platform.GetEntry(); }
-        set { Platform.SetEntry(value); }
+        get { return Platform.GetOrientation(); }
+        set { Platform.SetOrientation(value); }
     }
 
     public static MediaApplication sInstance_ts { get {return instance; }}

@@ -68,7 +68,7 @@ namespace net.obrenor.MediaEntity {
 
         private void cOnDroite_m()
         {
-            MediaApplication.sInstance_ts.Platform.SetUserName(null);
+            MediaApplication.sInstance_ts.Platform.OpenStorePage(null);
 
             string lMessage;
             if (MainActivity.Current().GetUserLocale() == StringTable.Get(-1799261973))

@@ -28,7 +28,7 @@ public sealed class SharedResource<T> : IDisposable {
 		if (remaining != 0u) {
 			return;
 		}
-		IDisposable disposable = (object)Resource as IDisposable;
+		IDisposable disposable = Resource as IDisposable;
 		if (disposable == null) {
 			return;
 		}
