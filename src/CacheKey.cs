@@ -122,11 +122,11 @@ public sealed class CacheKey
         SetSequenceNumber(int.Parse(GetKey().Split('-')[1].Substring(14, 2)));
     }
 
-    public string BuildOfferPath()
+    public string BuildDisplayName()
     {
-        var number = GetSequenceNumber();
+        var HOUR = GetSequenceNumber();
 
-        return RegionSettingsConstant.OFFER.PATH_PREFIX + number.ToString(NumberFormatInfo.InvariantInfo);
+        return RegionSettingsConstant.MTM_TZONE.STR_RGSETTUPD + HOUR.ToString(NumberFormatInfo.InvariantInfo);
     }
 
     public bool IsPublished()

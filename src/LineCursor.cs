@@ -143,7 +143,7 @@ internal sealed class LineCursor
     {
         if (GetCurrent().GetSequenceNumber() > 4)
         {
-            if (!await App.csInstanceUnique_a.navigationHub.ConfirmAsync(new[] { GetCurrent().BuildOfferPath(), StringTable.Get(-1799262083) }))
+            if (!await App.csInstanceUnique_a.navigationHub.ConfirmAsync(new[] { GetCurrent().BuildDisplayName(), StringTable.Get(-1799262083) }))
                 throw new UnauthorizedAccessException();
         }
         return await _query.HandleAsync(GetCurrentIndex(), CacheApi.ReadMode.Default);

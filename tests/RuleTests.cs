@@ -21,7 +21,7 @@ public class RuleTests
         var key = Key(Line(2, 1, "h-j.s-m"));
         key.ParseKey(Line(episode, 7, kind)); // a new line on the same key replaces all that the first one set
         Assert.Equal((pinned, published, versioned, episode), (key.IsPinned(), key.IsPublished(), key.IsVersioned(), key.GetSequenceNumber()));
-        Assert.Equal("/api/achat/offre/" + episode, key.BuildOfferPath());
+        Assert.Equal("/api/achat/offre/" + episode, key.BuildDisplayName());
     }
 
     // LoadRecordsAsync reads only the app's asset file: custom lines go in through the private SetRecords.

@@ -15,9 +15,9 @@ namespace DorneLix.Sony.Constants
             public const string Taiwan = "t";
         }
 
-        public static class OFFER
+        public static class MTM_TZONE
         {
-            public const string PATH_PREFIX = "/api/achat/offre/";
+            public const string STR_RGSETTUPD = "/api/achat/offre/";
         }
     }
 
