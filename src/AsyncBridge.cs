@@ -19,7 +19,7 @@ public static class AsyncBridge
     private static void SetMaxThreadsOnWeakSystems(bool condition)
     {
         int max = condition ? System.Math.Max(2, System.Environment.ProcessorCount) : int.MaxValue;
-        bool b = ThreadPool.SetMaxThreads(max, max);
+        ThreadPool.SetMaxThreads(max, max);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
 public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
@@ -8,7 +7,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
     private const int NoIndex = -93;
 
     public AbstractRequestHandler<T, int> Inner;
-    public int BaseOffset;
+    public int BatchSize;
     private SharedState prefetchState;
 
     public BatchedQuery()
@@ -29,7 +28,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         if (mode == default(CacheApi.ReadMode) && current != index && Inner is ChainedAsyncLoader<T, int>)
         {
             AbstractRequestHandler<T, int> sink = ((ChainedAsyncLoader<T, int>)Inner).Sink;
-            if (sink is IBatchFetcher<T, int>)
+            if (sink is MemoryCacheStore<T, int>)
             {
                 try
                 {
@@ -54,7 +53,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         if (!awaiter.IsCompleted)
         {
             var completion = new TaskCompletionSource<bool>();
-            ((INotifyCompletion)awaiter).OnCompleted(() => completion.SetResult(true));
+            awaiter.OnCompleted(() => completion.SetResult(true));
             await completion.Task;
         }
         awaiter.GetResult();
@@ -65,7 +64,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         if (!awaiter.IsCompleted)
         {
             var completion = new TaskCompletionSource<bool>();
-            ((INotifyCompletion)awaiter).OnCompleted(() => completion.SetResult(true));
+            awaiter.OnCompleted(() => completion.SetResult(true));
             await completion.Task;
         }
         return awaiter.GetResult();
@@ -84,8 +83,8 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
             current = NoIndex;
             sync = new object();
             this.previous = previous;
-            int batchSize = owner.BaseOffset;
-            prefetch = AsyncBridge.RunOnPool(new Func<Task>(async () =>
+            int batchSize = owner.BatchSize;
+            prefetch = AsyncBridge.RunOnPool(async () =>
             {
                 if (previous != null)
                 {
@@ -122,14 +121,14 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
                         current = NoIndex;
                     }
                 }
-            }));
+            });
         }
 
-        public int ResolveCount()
+        public int ResolveCurrent()
         {
             lock (sync)
             {
-                return previous != null ? previous.ResolveCount() : current;
+                return previous != null ? previous.ResolveCurrent() : current;
             }
         }
 
@@ -139,7 +138,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
             lock (sync)
             {
                 claimed = true;
-                return ResolveCount();
+                return ResolveCurrent();
             }
         }
     }

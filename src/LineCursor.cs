@@ -220,23 +220,23 @@ internal sealed class LineCursor
 
         _query.Inner = new ChainedAsyncLoader<IDisposable, int>
         {
-            Sink = new IBatchFetcher<IDisposable, int>(2),
+            Sink = new MemoryCacheStore<IDisposable, int>(2),
             Source = new BitmapRequestHandler<int>
             {
                 Source = new BatchedQuery<ArraySegment<byte>>
                 {
-                    BaseOffset = 12,
+                    BatchSize = 12,
                     Inner = new ChainedAsyncLoader<ArraySegment<byte>, int>
                     {
-                        Sink = new IBatchFetcher<ArraySegment<byte>, int>(14),
+                        Sink = new MemoryCacheStore<ArraySegment<byte>, int>(14),
                         Source = new Packet<int>(StringTable.Get(-1799262104), new ComposedPipeline<ArraySegment<byte>, int, string>
                         {
-                            Selector = new Func<int, string>(index =>
+                            Selector = index =>
                             {
                                 if (index < lines.Count)
                                     return lines[index];
                                 throw new IOException();
-                            }),
+                            },
                             Inner = new ChainedAsyncLoader<ArraySegment<byte>, string>
                             {
                                 Sink = new FileCacheStore { Source = _provider },

@@ -32,8 +32,8 @@ public class ChainTests
         var source = new Source<int> { Answer = async key => { if (key == 3) await gate.Task; return new[] { (byte)key }; } };
         var query = new BatchedQuery<ArraySegment<byte>>
         {
-            BaseOffset = 3,
-            Inner = new ChainedAsyncLoader<ArraySegment<byte>, int> { Sink = new IBatchFetcher<ArraySegment<byte>, int>(14), Source = source }
+            BatchSize = 3,
+            Inner = new ChainedAsyncLoader<ArraySegment<byte>, int> { Sink = new MemoryCacheStore<ArraySegment<byte>, int>(14), Source = source }
         };
         Assert.Equal(0, (await query.HandleAsync(0, default)).Resource[0]);
         Assert.True(SpinWait.SpinUntil(() => source.Keys().Contains(3), 5000));
@@ -47,7 +47,7 @@ public class ChainTests
         (await query.HandleAsync(1, CacheApi.ReadMode.Refresh)).Dispose();
         Assert.Equal(2, source.Keys().Count(key => key == 1));
 
-        var memory = new IBatchFetcher<IDisposable, int>(2);
+        var memory = new MemoryCacheStore<IDisposable, int>(2);
         var streams = new[] { new MemoryStream(), new MemoryStream(), new MemoryStream() };
         for (int i = 0; i < 3; i++)
             using (var entry = new SharedResource<IDisposable> { Resource = streams[i] })
