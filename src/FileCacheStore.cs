@@ -7,10 +7,10 @@ public sealed class FileCacheStore
 {
 	public static string GetFilePath(string key)
 	{
-		return Path.Combine(((IUserSettings)MainActivity.Current()).GetInternalPath(), key);
+		return Path.Combine(MainActivity.Current().GetInternalPath(), key);
 	}
 
-	public ObjectPool<ArraySegment<byte>> Source;
+	public ObjectPool<ArraySegment<byte>> Pool;
 
 	public override Task<SharedResource<ArraySegment<byte>>>
 	HandleAsync(
@@ -20,7 +20,7 @@ public sealed class FileCacheStore
 		return AsyncBridge.RunOnPool<SharedResource<ArraySegment<byte>>> (async () =>
 			{
 				string filePath = GetFilePath (key);
-				SharedResource<ArraySegment<byte>> item = Source.Acquire ();
+				SharedResource<ArraySegment<byte>> item = Pool.Acquire ();
 
 				try
 				{

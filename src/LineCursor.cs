@@ -164,7 +164,7 @@ internal sealed class LineCursor
     {
         var output = new BitmapRequestHandler<string>
         {
-            Source = new Packet<string>(StringTable.Get(-1799262104), new HttpResourceHandler
+            Source = new DecryptionHandler<string>(StringTable.Get(-1799262104), new HttpResourceHandler
             {
                 Pool = _provider,
                 BaseUrl = StringTable.Get(-1799262188),
@@ -229,7 +229,7 @@ internal sealed class LineCursor
                     Inner = new ChainedAsyncLoader<ArraySegment<byte>, int>
                     {
                         Sink = new MemoryCacheStore<ArraySegment<byte>, int>(14),
-                        Source = new Packet<int>(StringTable.Get(-1799262104), new ComposedPipeline<ArraySegment<byte>, int, string>
+                        Source = new DecryptionHandler<int>(StringTable.Get(-1799262104), new ComposedPipeline<ArraySegment<byte>, int, string>
                         {
                             Selector = index =>
                             {
@@ -239,7 +239,7 @@ internal sealed class LineCursor
                             },
                             Inner = new ChainedAsyncLoader<ArraySegment<byte>, string>
                             {
-                                Sink = new FileCacheStore { Source = _provider },
+                                Sink = new FileCacheStore { Pool = _provider },
                                 Source = new HttpResourceHandler
                                 {
                                     Pool = _provider,

@@ -102,8 +102,7 @@ public static class ListExtensions {
 	}
 
 	public static _T PeekLast<_T>(this IList<_T> list) {
-		_T result = list[list.Count - 1];
-		return result;
+		return list[list.Count - 1];
 	}
 
 	public static _T PopLast<_T>(this IList<_T> list) {

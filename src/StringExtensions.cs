@@ -487,9 +487,8 @@ public static class StringExtensions
         var encoding = Encoding.GetEncoding(StringTable.Get(-1799261285));
 
         var bytes = encoding.GetBytes(text);
-        var result = encoding.GetString(bytes, 0, bytes.Length);
 
-        return result;
+        return encoding.GetString(bytes, 0, bytes.Length);
     }
 
     public static List<string> SplitTrimmed(

@@ -72,7 +72,7 @@ public class ChainTests
         Assert.NotEqual(picture, encrypted.To.ToArray());
 
         var source = new Source<string> { Answer = key => Task.FromResult(key == "panel" ? encrypted.To.ToArray() : new byte[] { 1, 2, 3 }) };
-        var panels = new BitmapRequestHandler<string> { Source = new Packet<string>(StringTable.Get(-1799262104), source) };
+        var panels = new BitmapRequestHandler<string> { Source = new DecryptionHandler<string>(StringTable.Get(-1799262104), source) };
         using (var panel = await panels.HandleAsync("panel", default))
             Assert.Equal(2, ((Android.Graphics.Bitmap)panel.Resource).Width);
         Task<SharedResource<IDisposable>> cached = panels.HandleAsync("cached", CacheApi.ReadMode.Cached);
@@ -104,7 +104,7 @@ public class ChainTests
             emulator.Phone.See("PageAcceuil");
             string cache = MainActivity.Current().CacheDir.Path;
             var pool = new ByteSegmentProvider(8);
-            var store = new FileCacheStore { Source = pool };
+            var store = new FileCacheStore { Pool = pool };
             await store.ProcessAsync(new SharedResource<ArraySegment<byte>> { Resource = new ArraySegment<byte>(new byte[] { 9, 1, 2, 3, 9 }, 1, 3) }, "fr3-kept");
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(cache, "fr3-kept")));
             byte[] buffer;
