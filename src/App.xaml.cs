@@ -150,7 +150,7 @@ namespace net.obrenor.MediaEntity
 			lMemoire_s = new MemoryStream();
 			try
 			{
-				await DependencyService.Get<IFileStorage>(DependencyFetchTarget.NewInstance).WriteStreamAsync(cRepriseLectureFichier_s, lMemoire_s);
+				await DependencyService.Get<IFileStorage>(DependencyFetchTarget.NewInstance).ReadStreamAsync(cRepriseLectureFichier_s, lMemoire_s);
 				lectureData.LoadState(lMemoire_s.ToArray());
 			}
 			catch(IOException)

@@ -34,7 +34,7 @@ public sealed class AssetsUtility : IFileStorage
     public static Bitmap LoadBitmapFromAssets(string fileName)
     {
         Bitmap bitmap = null;
-        using (var assetStream = ((Context)MainActivity.Current()).Assets.Open(fileName))
+        using (var assetStream = MainActivity.Current().Assets.Open(fileName))
         {
             bitmap = BitmapFactory.DecodeStream(assetStream);
         }
@@ -46,7 +46,7 @@ public sealed class AssetsUtility : IFileStorage
     /// </summary>
     /// <param name="filePath"></param>
     /// <param name="targetStream"></param>
-    public async Task WriteStreamAsync(string filePath, MemoryStream targetStream)
+    public async Task ReadStreamAsync(string filePath, MemoryStream targetStream)
     {
         await Task.Run(async () =>
         {

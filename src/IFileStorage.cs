@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 public interface IFileStorage
 {
     Task SaveStreamAsync(MemoryStream stream, string fileName);
-    Task WriteStreamAsync(string fileName, MemoryStream stream);
+    Task ReadStreamAsync(string fileName, MemoryStream stream);
     string GetStoreUri(string name);
     string FormatStoreUri(string name);
 }

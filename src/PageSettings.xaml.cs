@@ -41,7 +41,7 @@ namespace net.obrenor.MediaEntity {
             pictureView.affiche(
              global::Android.Graphics.BitmapFactory.DecodeResource(
                             MainActivity.Current().Resources,
-                            2130837581
+                            Resource.Drawable.reglages
                         ),
              PictureView.AutoDisposeMode.DOT_NET_IMAGE
             );

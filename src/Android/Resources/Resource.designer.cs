@@ -906,13 +906,11 @@ public sealed class Resource {
 public static class ListCopyExtensions {
 	public static CharLookup<T> CloneAll<T>(CharLookup<T> source)
 			where T : ICopyable<T> {
-		T elemt = default (T);
-		var observableCollection = new CharLookup<T> ();
+		var copy = new CharLookup<T> ();
 		foreach (var item in source) {
-			elemt = item;
-			observableCollection.Add (elemt.Duplicate (null));
+			copy.Add (item.Duplicate (null));
 		}
-		return observableCollection;
+		return copy;
 	}
 }
 
