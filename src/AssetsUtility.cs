@@ -34,7 +34,7 @@ public sealed class AssetsUtility : IFileStorage
     public static Bitmap LoadBitmapFromAssets(string fileName)
     {
         Bitmap bitmap = null;
-        using (var assetStream = MainActivity.Current().Assets.Open(fileName))
+        using (var assetStream = MainActivity2.Current().Assets.Open(fileName))
         {
             bitmap = BitmapFactory.DecodeStream(assetStream);
         }

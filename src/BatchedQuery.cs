@@ -28,7 +28,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         if (mode == default(CacheApi.ReadMode) && current != index && Inner is ChainedAsyncLoader<T, int>)
         {
             AbstractRequestHandler<T, int> sink = ((ChainedAsyncLoader<T, int>)Inner).Sink;
-            if (sink is MemoryCacheStore<T, int>)
+            if (sink is IBatchFetcher<T, int>)
             {
                 try
                 {
@@ -48,7 +48,7 @@ public sealed class BatchedQuery<T> : AbstractRequestHandler<T, int>
         return result;
     }
 
-    private static async Task WaitFor(TaskExtensions.TaskAwaitable.Awaiter awaiter)
+    private static async Task WaitFor(TaskExtensions.TaskAwaitable2.Awaiter awaiter)
     {
         if (!awaiter.IsCompleted)
         {

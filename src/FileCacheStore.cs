@@ -7,7 +7,7 @@ public sealed class FileCacheStore
 {
 	public static string GetFilePath(string key)
 	{
-		return Path.Combine(MainActivity.Current().GetInternalPath(), key);
+		return Path.Combine(MainActivity2.Current().GetInternalPath(), key);
 	}
 
 	public ObjectPool<ArraySegment<byte>> Pool;

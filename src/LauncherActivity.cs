@@ -11,7 +11,7 @@ public sealed class LauncherActivity : Activity {
 
         base.OnCreate(savedInstanceState);
 
-        StartActivity(new Intent(Android.App.Application.Context, typeof(MainActivity)));
+        StartActivity(new Intent(Android.App.Application.Context, typeof(MainActivity2)));
 
     }
 }

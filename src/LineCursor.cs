@@ -164,7 +164,7 @@ internal sealed class LineCursor
     {
         var output = new BitmapRequestHandler<string>
         {
-            Source = new DecryptionHandler<string>(StringTable.Get(-1799262104), new HttpResourceHandler
+            Source = new Packet<string>(StringTable.Get(-1799262104), new HttpResourceHandler
             {
                 Pool = _provider,
                 BaseUrl = StringTable.Get(-1799262188),
@@ -177,7 +177,7 @@ internal sealed class LineCursor
 
     private async Task LoadFileAsync(string fileName, BitmapRequestHandler<string> output)
     {
-        using (var reader = new StreamReader(MainActivity.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
+        using (var reader = new StreamReader(MainActivity2.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
         {
             string line;
             while ((line = await reader.ReadLineAsync()) != null)
@@ -198,7 +198,7 @@ internal sealed class LineCursor
     {
         var lines = new List<string>();
         string fileName = App.csInstanceUnique_a.cAjouteLangueA_s(StringTable.Get(-1799261706));
-        using (var reader = new StreamReader(MainActivity.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
+        using (var reader = new StreamReader(MainActivity2.Current().Assets.Open(fileName), new System.Text.UTF8Encoding(false)))
         {
             SetRecords(new List<CacheKey>());
             SetGroupStarts(new List<int>(new [] { 0 }));
@@ -220,7 +220,7 @@ internal sealed class LineCursor
 
         _query.Inner = new ChainedAsyncLoader<IDisposable, int>
         {
-            Sink = new MemoryCacheStore<IDisposable, int>(2),
+            Sink = new IBatchFetcher<IDisposable, int>(2),
             Source = new BitmapRequestHandler<int>
             {
                 Source = new BatchedQuery<ArraySegment<byte>>
@@ -228,8 +228,8 @@ internal sealed class LineCursor
                     BatchSize = 12,
                     Inner = new ChainedAsyncLoader<ArraySegment<byte>, int>
                     {
-                        Sink = new MemoryCacheStore<ArraySegment<byte>, int>(14),
-                        Source = new DecryptionHandler<int>(StringTable.Get(-1799262104), new ComposedPipeline<ArraySegment<byte>, int, string>
+                        Sink = new IBatchFetcher<ArraySegment<byte>, int>(14),
+                        Source = new Packet<int>(StringTable.Get(-1799262104), new ComposedPipeline<ArraySegment<byte>, int, string>
                         {
                             Selector = index =>
                             {

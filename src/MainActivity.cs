@@ -18,10 +18,10 @@ using Xamarin.Forms.Platform.Android;
 
 [assembly: ExportRenderer(typeof(net.obrenor.Gui.PictureView), typeof(PictureViewRenderer))]
 
-public class MainActivity : FormsApplicationActivity, IUserSettings, ISettingsSource {
+public class MainActivity2 : FormsApplicationActivity, IUserSettings, ISettingsSource {
 
     public bool exitFlag = false;
-    private static volatile MainActivity currentActivity;
+    private static volatile MainActivity2 currentActivity;
     private Coordinates.DisplayOrientation currentDeviceOrientation;
     private MediaApplication currentApplication;
     private string internalStorage;
@@ -36,7 +36,7 @@ public class MainActivity : FormsApplicationActivity, IUserSettings, ISettingsSo
     private static int permissionRequestCode;
     private readonly SortedDictionary<int, PermissionRequest> pendingRequests = new SortedDictionary<int, PermissionRequest>();
 
-    public MainActivity() {
+    public MainActivity2() {
         currentActivity = this;
     }
     public override void OnBackPressed() {
@@ -60,7 +60,7 @@ public class MainActivity : FormsApplicationActivity, IUserSettings, ISettingsSo
     public void OpenStoreUri(string value) {
         Device.OpenUri(new System.Uri(DependencyService.Get<IFileStorage>().FormatStoreUri(value ?? Application.Context.PackageName)));
     }
-    public static MainActivity Current() {
+    public static MainActivity2 Current() {
         return currentActivity;
     }
     public Coordinates.DisplayOrientation GetOrientation() {

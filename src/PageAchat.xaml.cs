@@ -28,7 +28,7 @@ namespace net.obrenor.MediaEntity {
 		public Task onInitAsync() {
 
 			// Chargement de l'illustration projetée.
-			_pictureImage.affiche(Android.Graphics.BitmapFactory.DecodeResource(MainActivity.Current().Resources, Resource.Drawable.mecstockcellule), PictureView.AutoDisposeMode.DOT_NET_IMAGE);
+			_pictureImage.affiche(Android.Graphics.BitmapFactory.DecodeResource(MainActivity2.Current().Resources, Resource.Drawable.mecstockcellule), PictureView.AutoDisposeMode.DOT_NET_IMAGE);
 			return TaskExtensions.CompletedTrue;
 		}
 		

@@ -292,9 +292,9 @@ namespace net.obrenor.MediaEntity
 		}
 		private void afficheInit_m ( )
 		{
-			_pictureImageCoinBasGauche.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( MainActivity.Current ( ).Resources , Resource.Drawable.flcprd ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
-			_pictureImageCoinBasVersHome.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( MainActivity.Current ( ).Resources , Resource.Drawable.flche ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
-			_pictureImageCoinBasDroite.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( MainActivity.Current ( ).Resources , Resource.Drawable.flcd ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
+			_pictureImageCoinBasGauche.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( MainActivity2.Current ( ).Resources , Resource.Drawable.flcprd ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
+			_pictureImageCoinBasVersHome.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( MainActivity2.Current ( ).Resources , Resource.Drawable.flche ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
+			_pictureImageCoinBasDroite.affiche ( Android.Graphics.BitmapFactory.DecodeResource ( MainActivity2.Current ( ).Resources , Resource.Drawable.flcd ) , PictureView.AutoDisposeMode.DOT_NET_IMAGE ) ;
 			caseTransparente_b = true ;
 			_pictureImage.affiche ( _derniereCaseAffichee_cd.Resource , PictureView.AutoDisposeMode.No ) ;
 		}

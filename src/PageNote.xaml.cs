@@ -71,7 +71,7 @@ namespace net.obrenor.MediaEntity {
             MediaApplication.sInstance_ts.Platform.OpenStorePage(null);
 
             string lMessage;
-            if (MainActivity.Current().GetUserLocale() == StringTable.Get(-1799261973))
+            if (MainActivity2.Current().GetUserLocale() == StringTable.Get(-1799261973))
             {
                 lMessage = StringTable.Get(-1799259430);
             }
@@ -80,8 +80,8 @@ namespace net.obrenor.MediaEntity {
                 lMessage = StringTable.Get(-1799259459);
             }
 
-            Toast.MakeText(MainActivity.Current(), lMessage, ToastLength.Long).Show();
-            Toast.MakeText(MainActivity.Current(), lMessage, ToastLength.Long).Show();
+            Toast.MakeText(MainActivity2.Current(), lMessage, ToastLength.Long).Show();
+            Toast.MakeText(MainActivity2.Current(), lMessage, ToastLength.Long).Show();
 
             PageNavigator.Current().aller(this, new PageAcceuil());
         }

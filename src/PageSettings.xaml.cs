@@ -40,7 +40,7 @@ namespace net.obrenor.MediaEntity {
 
             pictureView.affiche(
              global::Android.Graphics.BitmapFactory.DecodeResource(
-                            MainActivity.Current().Resources,
+                            MainActivity2.Current().Resources,
                             Resource.Drawable.reglages
                         ),
              PictureView.AutoDisposeMode.DOT_NET_IMAGE

@@ -11,9 +11,9 @@ public static class TaskExtensions
     public static readonly Task<bool> CompletedTrue = Task.FromResult(true);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static TaskAwaitable ToAwaitable(this Task task)
+    public static TaskAwaitable2 ToAwaitable(this Task task)
     {
-        return new TaskAwaitable(task);
+        return new TaskAwaitable2(task);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -39,7 +39,7 @@ public static class TaskExtensions
         if (!cancellationToken.CanBeCanceled)
             return originTask;
 
-        var completionTask = new CancellationHandler<T>();
+        var completionTask = new CancellationHandler2<T>();
         completionTask.completion = new TaskCompletionSource<T>();
         var registration = cancellationToken.Register(completionTask.Cancel, false);
         var resultTask = WhenAnyResult(new[] { originTask, completionTask.completion.Task });
@@ -433,7 +433,7 @@ public static class TaskExtensions
         }
     }
 
-    private sealed class CancellationHandler<T>
+    private sealed class CancellationHandler2<T>
     {
         public TaskCompletionSource<T> completion;
         internal void Cancel()
@@ -465,7 +465,7 @@ public static class TaskExtensions
     }
 
     /// <summary>Provides an awaitable object for a Task.</summary>
-    public struct TaskAwaitable
+    public struct TaskAwaitable2
     {
         /// <summary>The awaiter of the awaited task.</summary>
         private readonly Awaiter awaiter;
@@ -473,7 +473,7 @@ public static class TaskExtensions
         /// <summary>Initializes the awaitable.</summary>
         /// <param name="task">The awaited task.</param>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public TaskAwaitable(Task task)
+        public TaskAwaitable2(Task task)
         {
             awaiter = new Awaiter(task);
         }
@@ -485,7 +485,7 @@ public static class TaskExtensions
             return awaiter;
         }
 
-        /// <summary>Provides an awaiter for a <see cref="TaskAwaitable"/>.</summary>
+        /// <summary>Provides an awaiter for a <see cref="TaskAwaitable2"/>.</summary>
         public struct Awaiter : INotifyCompletion
         {
             /// <summary>The awaited task.</summary>

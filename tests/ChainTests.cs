@@ -33,7 +33,7 @@ public class ChainTests
         var query = new BatchedQuery<ArraySegment<byte>>
         {
             BatchSize = 3,
-            Inner = new ChainedAsyncLoader<ArraySegment<byte>, int> { Sink = new MemoryCacheStore<ArraySegment<byte>, int>(14), Source = source }
+            Inner = new ChainedAsyncLoader<ArraySegment<byte>, int> { Sink = new IBatchFetcher<ArraySegment<byte>, int>(14), Source = source }
         };
         Assert.Equal(0, (await query.HandleAsync(0, default)).Resource[0]);
         Assert.True(SpinWait.SpinUntil(() => source.Keys().Contains(3), 5000));
@@ -47,7 +47,7 @@ public class ChainTests
         (await query.HandleAsync(1, CacheApi.ReadMode.Refresh)).Dispose();
         Assert.Equal(2, source.Keys().Count(key => key == 1));
 
-        var memory = new MemoryCacheStore<IDisposable, int>(2);
+        var memory = new IBatchFetcher<IDisposable, int>(2);
         var streams = new[] { new MemoryStream(), new MemoryStream(), new MemoryStream() };
         for (int i = 0; i < 3; i++)
             using (var entry = new SharedResource<IDisposable> { Resource = streams[i] })
@@ -72,7 +72,7 @@ public class ChainTests
         Assert.NotEqual(picture, encrypted.To.ToArray());
 
         var source = new Source<string> { Answer = key => Task.FromResult(key == "panel" ? encrypted.To.ToArray() : new byte[] { 1, 2, 3 }) };
-        var panels = new BitmapRequestHandler<string> { Source = new DecryptionHandler<string>(StringTable.Get(-1799262104), source) };
+        var panels = new BitmapRequestHandler<string> { Source = new Packet<string>(StringTable.Get(-1799262104), source) };
         using (var panel = await panels.HandleAsync("panel", default))
             Assert.Equal(2, ((Android.Graphics.Bitmap)panel.Resource).Width);
         Task<SharedResource<IDisposable>> cached = panels.HandleAsync("cached", CacheApi.ReadMode.Cached);
@@ -102,7 +102,7 @@ public class ChainTests
         using (var emulator = Run.Start())
         {
             emulator.Phone.See("PageAcceuil");
-            string cache = MainActivity.Current().CacheDir.Path;
+            string cache = MainActivity2.Current().CacheDir.Path;
             var pool = new ByteSegmentProvider(8);
             var store = new FileCacheStore { Pool = pool };
             await store.ProcessAsync(new SharedResource<ArraySegment<byte>> { Resource = new ArraySegment<byte>(new byte[] { 9, 1, 2, 3, 9 }, 1, 3) }, "fr3-kept");

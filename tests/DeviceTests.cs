@@ -11,7 +11,7 @@ public class DeviceTests
         using (var emulator = Run.Start())
         {
             emulator.Phone.See("PageAcceuil");
-            var activity = (MainActivity)emulator.Phone.Foreground;
+            var activity = (MainActivity2)emulator.Phone.Foreground;
             emulator.Phone.Invoke(() => App.csInstanceUnique_a.cEcranTourneDe_s16 = Coordinates.DisplayOrientation.PCPortrait);
             Assert.Contains("orientation: Portrait", emulator.Phone.Log);
 
@@ -29,10 +29,10 @@ public class DeviceTests
 
             activity.exitFlag = true;
             emulator.Phone.Back();
-            Assert.DoesNotContain("finish: MainActivity", emulator.Phone.Log);
+            Assert.DoesNotContain("finish: MainActivity2", emulator.Phone.Log);
             activity.exitFlag = false;
             emulator.Phone.Back();
-            Assert.Contains("finish: MainActivity", emulator.Phone.Log);
+            Assert.Contains("finish: MainActivity2", emulator.Phone.Log);
         }
     }
 }

@@ -3,12 +3,12 @@ using System.IO;
 using System.Threading.Tasks;
 
 // In-memory cache: keeps one reference to each of the last entries it was handed.
-public sealed class MemoryCacheStore<T, TKey> : AbstractRequestHandler<T, TKey>
+public sealed class IBatchFetcher<T, TKey> : AbstractRequestHandler<T, TKey>
 {
     private readonly int capacity;
     private readonly List<KeyValuePair<TKey, SharedResource<T>>> entries = new List<KeyValuePair<TKey, SharedResource<T>>>();
 
-    public MemoryCacheStore(int capacity)
+    public IBatchFetcher(int capacity)
     {
         this.capacity = capacity;
     }

@@ -2,11 +2,11 @@ using System;
 using System.Threading.Tasks;
 
 // Decrypts what the inner handler returns (AesEncryptor.Encrypt is the publishing side).
-public sealed class DecryptionHandler<TKey> : AbstractRequestHandler<ArraySegment<byte>, TKey> {
+public sealed class Packet<TKey> : AbstractRequestHandler<ArraySegment<byte>, TKey> {
     private readonly AesEncryptor encryptor = new AesEncryptor();
     private readonly AbstractRequestHandler<ArraySegment<byte>, TKey> inner;
 
-    public DecryptionHandler(string passcode, AbstractRequestHandler<ArraySegment<byte>, TKey> inner) {
+    public Packet(string passcode, AbstractRequestHandler<ArraySegment<byte>, TKey> inner) {
         encryptor.SetPasscode(passcode);
         this.inner = inner;
     }
