@@ -10,7 +10,7 @@ using net.obrenor.Gui;
 using Xamarin.Forms;
 using Xunit;
 
-public class HelperTests2
+public class StreamAndViewTests
 {
     static readonly CancellationToken No = CancellationToken.None;
 
