@@ -60,7 +60,7 @@ public sealed class CacheKey
     private bool published;
     private bool pinned;
 
-    private int sequenceNumber;
+    private int hour;
 
     public string GetKey()
     {
@@ -119,7 +119,7 @@ public sealed class CacheKey
             }
         }
 
-        SetSequenceNumber(int.Parse(GetKey().Split('-')[1].Substring(14, 2)));
+        SetHour(int.Parse(GetKey().Split('-')[1].Substring(14, 2)));
     }
 
     public string BuildDisplayName()
@@ -161,12 +161,12 @@ public sealed class CacheKey
 
     public int GetSequenceNumber()
     {
-        return sequenceNumber;
+        return hour;
     }
 
-    private void SetSequenceNumber(int number)
+    private void SetHour(int h)
     {
-        sequenceNumber = number;
+        hour = h;
     }
 }
 
